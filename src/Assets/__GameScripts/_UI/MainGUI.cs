@@ -1,0 +1,399 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+using Boo.Lang;
+
+public partial class MainGUI : BasicView
+{
+	
+	public override void drawStar(float x, float y, int numOfStar)
+	{
+		for (int i = 0; i < numOfStar; i++)
+		{
+			drawImage(x+100-25*i, y, cardTex("card_btn_3_l"));
+		}
+	}
+	
+	public override void drawDialog()
+	{
+		if (isShowCard)
+		{
+			// 抽卡序列
+			drawRecieveCard ();
+		}
+		else if (isWarTicket)
+		{
+			// 變異神魔出現序列
+			drawRecieveWarTicket();
+		}
+		else if (isShowUse)
+		{
+			drawUseDialog();
+		}
+		else
+		{
+			base.drawDialog();
+		}
+	}
+	
+	public override void onCloseDialog ()
+	{
+		isShowUse = false;
+		isShowCard = false;
+		isWarTicket = false;
+	}
+	
+	public override bool showRecieveCard ()
+	{
+		
+		if (Globals.recievedCardInfo != null && !isShowCard)
+		{
+			dialogResult = 0;
+			isShowDialog = true;
+			isShowCard = true;
+			
+			PlayMusic("GetNewCard", false);
+			return true;
+		}
+		else if (Globals.warMonsterInfo != null && !isWarTicket)
+		{
+			dialogResult = 0;
+			isShowDialog = true;
+			isWarTicket = true;
+			
+			timeStamp = Time.time;
+			PlayMusic("suppress_bgm", true);
+			return true;
+		}
+		else
+		{
+			return false;
+		}
+	}
+	
+	public override void drawRecieveWarTicket ()
+	{
+		float time = Time.time-timeStamp;	// 消息序列時間
+		
+		if (time < 4)
+		{
+			// 入場
+			
+			float alpha = 0.75f;
+			Color c = GUI.color;
+			c.a = alpha;
+			GUI.color = c;
+			drawImage(screenWidth/2, screenHeight/2, uiTex("00"), 0, 30, TextAnchor.MiddleCenter);
+			
+			//開合百葉窗，光
+			alpha = 0.5f + 0.5f * Mathf.Sin(Time.time*12);
+			c = GUI.color;
+			c.a = alpha;
+			GUI.color = c;
+			drawImage(screenWidth/2, screenHeight/2, uiTex("UI_monster_mix_light1"), 0, 2.5f, TextAnchor.MiddleCenter);
+			
+			alpha = 1;
+			c = GUI.color;
+			c.a = alpha;
+			GUI.color = c;
+			
+			// 手風琴背景
+			drawImage(screenWidth/2, screenHeight/2, uiTex("UI_crusade_startbg"), 0, 1.3f, TextAnchor.MiddleCenter);
+			
+			drawImage(screenWidth/2, screenHeight/2, uiTex("UI_crusade_start1"), 0, 1.3f, TextAnchor.MiddleCenter);
+			
+			alpha = .5f;
+			c = GUI.color;
+			c.a = alpha;
+			GUI.color = c;
+			drawImage(screenWidth/2, screenHeight/2, uiTex("UI_crusade_start1"), 0, Mathf.Clamp((1-time)*3, 1.3f, 10), TextAnchor.MiddleCenter);
+			
+			// 指南針
+			alpha = 1f;
+			c = GUI.color;
+			c.a = alpha;
+			GUI.color = c;
+			
+			int whichOne = Mathf.FloorToInt(time*3) % 3;
+			
+			if (whichOne == 0)
+			{
+				drawImage(screenWidth/2, screenHeight/2, uiTex("UI_light_5"), 30, 2, TextAnchor.MiddleCenter);
+			}
+			else if (whichOne == 1)
+			{
+				drawImage(screenWidth/2, screenHeight/2, uiTex("UI_light_5"), 130, 2, TextAnchor.MiddleCenter);
+			}
+			else if (whichOne == 2)
+			{
+				drawImage(screenWidth/2, screenHeight/2, uiTex("UI_light_5"), 230, 2, TextAnchor.MiddleCenter);
+			}
+		}
+		else
+		{
+			Rect r = drawImage(screenWidth/2, screenHeight/2, uiTex("UI_fight_report_bg"), TextAnchor.MiddleCenter);
+				
+			
+			jStyle_Title.fontSize = 40;
+			Label(r, "\n變異神魔出現", warTextColor2, 43, TextAnchor.UpperCenter);
+			drawCard((int)(r.x+100), (int)(r.y+122), Globals.warMonsterInfo, false);
+			drawImage(r.x+100-31, r.y+122-31, "card_specialeffect");
+			
+			Label(warHintTextRect, "變異神魔出現，已向好友呼叫支援，快去討伐吧!", Color.white, 28);
+			if (SuperButton(r.x+594, r.y+395, uiTex("btn_ok2")))
+			{
+				Globals.warMonsterInfo = null;
+				closeDialog();
+				
+				StartCoroutine_Auto(warSetting());
+				Client.win = 0;
+			}
+		}
+	}
+	
+	public override void showUseExtraDialog ()
+	{
+		isShowDialog = true;
+		isShowUse = true;
+	}
+	
+	public override void drawUseDialog()
+	{
+		// 使用附掛道具對話
+		
+		float alpha = 0.3f;
+		Color c = GUI.color;
+		c.a = alpha;
+		GUI.color = c;
+		drawImage(screenWidth/2, screenHeight/2, uiTex("00"), 0, 30, TextAnchor.MiddleCenter);
+		
+		alpha = 1;
+		c = GUI.color;
+		c.a = alpha;
+		GUI.color = c;
+		
+		GUI.BeginGroup(new Rect(255-20, 163, 600, 315), uiTex("UI_info_board"));
+			
+			jStyle_Description.alignment = TextAnchor.MiddleCenter;
+			jStyle_Description.fontSize = 24;
+			GUI.Label(useTextRect, "體力不足要快速恢復嗎?", middleCenterStyle);
+			
+			Label(useExtraPos.x, useExtraPos.y, "還元丹: " + Globals.user_Point50, Color.white);
+			Label(useExtraPos.x, useExtraPos.z, "仙靈藥: " + Globals.user_PointAll, Color.white);
+			GUI.Label(useTextRect2, "(3分鐘回復1點)", middleCenterStyle);
+			
+			if (!SIMPLE_VER)
+			{
+				if (Globals.user_Point50 > 0)
+				{
+					if (SuperButton(useExtraPos.x+useBtnPos.x, useExtraPos.y+useBtnPos.y, uiTex("btn_use")))
+					{
+						StartCoroutine_Auto(base.globals.useExtra(1));
+						
+						isShowUse = false;
+						isLoading = true;
+					}
+				}
+				else // 沒有了
+				{
+					if (SuperButton(useExtraPos.x+useBtnPos.x, useExtraPos.y+useBtnPos.y, uiTex("btn_buy3")))
+					{
+						gotoItemStore();
+						closeDialog();
+					}
+				}
+				
+				if (Globals.user_PointAll > 0)
+				{
+					if (SuperButton(useExtraPos.x+useBtnPos.x, useExtraPos.z+useBtnPos.y, uiTex("btn_use")))
+					{
+						StartCoroutine_Auto(globals.useExtra(2));
+						
+						isShowUse = false;
+						isLoading = true;
+					}
+				}
+				else
+				{
+					if (SuperButton(useExtraPos.x+useBtnPos.x, useExtraPos.z+useBtnPos.y, uiTex("btn_buy3")))
+					{
+						closeDialog();
+						gotoItemStore();
+					}
+				}
+			}
+			
+			if (SuperButton(useCancelPos.x, useCancelPos.y, uiTex("btn_back")))
+				closeDialog();
+		GUI.EndGroup();
+	}
+	
+	public override void drawUserInfo()
+	{
+		// 頭像
+		drawImage(0, -10, uiTex("UI_playertop"));
+		
+		if (currentState == MenuState.Explore)
+		{
+			drawImage(18, 4, uiTex("Char_m_"+Globals.user_gender));
+		}
+		else if (Button(18, 4, uiTex("Char_m_"+Globals.user_gender)))
+		{
+			if (currentState == MenuState.Information)
+				currentState = MenuState.MainMenu;
+			else
+			{
+				ResetScrollView();		// 每次開時都設定為在上面(0)
+				currentState = MenuState.Information;
+				information = this.globals.getInformation();
+			}
+		}
+		
+		BlackBorderLabel(new Rect(136, 15, 250, 40), string.Empty + Globals.user_nickname);
+		
+		GUI.Label(new Rect(428, 15, 60, 40), string.Empty + Globals.user_LV, middleCenterStyle);
+		userExp = Globals.user_EXP;
+		userExpTarget = Globals.user_EXP;
+		
+		float expPer = globals.getExpPercentage(Globals.user_EXP);
+		
+		Rect expRect = new Rect(509, 14, 340, 30);
+		GUI.DrawTexture(expRect, uiTex("UI_level_expbar1"));
+		expRect.width *= expPer;
+		GUI.DrawTextureWithTexCoords(expRect, uiTex("UI_level_expbar2"), new Rect(0,0,1*expPer,1), true);
+		
+		expRect.width = 340;
+		expRect.y += 5;
+		GUI.Label(expRect, Mathf.FloorToInt(expPer*100) + "%", middleCenterStyle);
+		
+		
+		BlackBorderLabel(new Rect(180, 60, 120, 40), string.Empty + Globals.user_gold);
+		BlackBorderLabel(new Rect(385, 60, 120, 40), string.Empty + globals.user_token);
+		if (PAID_AVAILIBLE && !SIMPLE_VER && lockMenuSelect < 0 &&Button(496, 56, uiTex("btn_buygold")) )
+			gotoTokenStore();
+			
+		BlackBorderLabel(new Rect(652, 60, 120, 40), Globals.user_ActionPoint + "/" + Globals.levelPoint[Globals.user_LV], middleCenterStyle);
+		if (PAID_AVAILIBLE && !SIMPLE_VER && lockMenuSelect < 0 && Button(780, 56, uiTex("btn_buypower")))
+			showUseExtraDialog();
+		
+	}
+	
+	public override void drawInformation()
+	{
+		GUI.Box(informationRect, string.Empty);
+
+		if (Button(576, 110, uiTex("btn_back"), TextAnchor.UpperLeft))
+			currentState = MenuState.MainMenu;
+		
+		BeginScrollView(informationRect, new Vector2(informationRect.width, informationRect.height));
+		drawImage(264, informationRect.height, uiTex("Char_"+Globals.user_gender), TextAnchor.LowerCenter);
+		BlackBorderLabel(new Rect(40, 40, 472, 420), information);
+
+		EndScrollView();
+	}
+	
+	public override void drawAnnouncement()
+	{
+		GUI.Box(settingRect, string.Empty);
+
+		if (Button(settingRect.x+settingRect.width, settingRect.y, uiTex("btn_back"), TextAnchor.UpperRight))
+			selectMenuItem(99);
+
+		BeginScrollView(settingRect, new Vector2(settingRect.width, settingRect.height));
+		
+		if (Globals.sys_newsArray == null)
+			BlackBorderLabel(new Rect(20, 150, 472, 500), "載入中...");
+		else
+			BlackBorderLabel(new Rect(20, 0, 472, 500), Globals.sys_newsString);
+		
+		EndScrollView();
+	}
+	
+	public override void drawSetting()
+	{
+		GUI.Box(settingRect, string.Empty);
+		
+		if (Button(settingRect.x+settingRect.width, settingRect.y, uiTex("btn_back"), TextAnchor.UpperRight))
+		{
+			selectMenuItem(99);
+			saveSoundSetting();
+		}
+		
+		
+		float width = (364f/2);
+		
+		GUI.BeginGroup(settingRect);
+		drawImage(36, 0, uiTex("UI_soundInfo"));
+		GUI.DrawTexture(new Rect(96, 150, width*2, 30), uiTex("UI_soundbar2"));
+		GUI.DrawTextureWithTexCoords(new Rect(96, 150, width*2*(musicVol), 30), uiTex("UI_soundbar1"), new Rect(0,0,musicVol,1), true);
+		musicVol = GUI.HorizontalSlider(new Rect(96, 150-10, width*2, 50), musicVol, 0, 1);
+		audio.volume = musicVol;
+		GUI.DrawTexture(new Rect(96, 280, width*2, 30), uiTex("UI_soundbar2"));
+		GUI.DrawTextureWithTexCoords(new Rect(96, 280, width*2*(soundVol), 30), uiTex("UI_soundbar1"), new Rect(0,0,soundVol,1), true);
+		soundVol = GUI.HorizontalSlider(new Rect(96, 280-10, width*2, 50), soundVol, 0, 1);
+
+		GUI.EndGroup();
+		
+	}
+	
+	public override void drawPrepare()
+	{
+		
+		
+		drawImage(482-300, 93-7, uiTex("UI_text_001"));
+		if (Button(300, screenHeight-100-20, uiTex("ui_singleplayer")))
+		{
+			client.Pick("AI");
+			showDialog("對戰準備中...");
+		}
+				
+		drawImage(inputPos.x, inputPos.y, uiTex("UI_login_bar01"));
+		oppoName = TextField(new Rect(inputPos.x, inputPos.y, 327, 60), oppoName, 14);
+		if (oppoName != string.Empty)
+		{
+			if (Button(inputPos.x+335, inputPos.y+20, uiTex("UI_info_ok")))
+			{
+				client.Pick(oppoName);
+				showDialog("對戰請求中...");
+			}
+		}
+		else
+		{
+			GUI.color = Color.black;
+			textStyle.alignment = TextAnchor.MiddleCenter;
+			GUI.Label(new Rect(inputPos.x, inputPos.y, 327, 60), "對手暱稱", textStyle);
+			GUI.color = Color.white;
+		}
+		
+		if (Client.oppoNick != null)
+		if (Client.oppoNick.Length > 1)
+		{
+			for (int i = 1; i < Client.oppoNick.Length && i < 15; i++)
+			{
+			 	string data = Client.oppoNick[i];
+				string[] a = data.Split(";"[0]);
+				string nick = a[0];
+				string lv = a[3];
+				
+				if (pickedPlayer == i)
+				{
+					drawImage((i > 7) ? 280 : 30, 180+i*60-((i > 7) ? 420 : 0), uiTex("title_red"));
+				}
+				if (GUI.Button(new Rect((i > 7) ? 280 : 30, 180+i*60-((i > 7) ? 420 : 0), 200, 40), nick + " (LV" + lv + ")"))
+				{
+					pickedPlayer = i;
+					oppoName = nick;
+				}
+			}
+		}
+		else
+		{
+			BlackBorderLabel(new Rect(30, 240, 200, 40), Client.oppoNick[0]);
+		}
+		else
+		{
+			BlackBorderLabel(new Rect(200, 200, 200, 50), "初始設定...");
+		}
+		
+	}
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CompilerGenerated
+{
+    [Serializable]
+    internal sealed class QuaternionListAdapter
+    {
+        protected QuaternionListSink QuaternionSink;
+        public QuaternionListAdapter(QuaternionListSink from)
+        {
+            QuaternionSink = from;
+        }
+        public void Invoke(IList arg0, byte[] arg1)
+        {
+            QuaternionSink((List<Quaternion>)arg0, arg1);
+        }
+        public static ListReceiveHandler Adapt(QuaternionListSink from)
+        {
+            return new ListReceiveHandler(new QuaternionListAdapter(from).Invoke);
+        }
+    }
+}
+namespace CompilerGenerated
+{
+    [Serializable]
+    internal sealed class ColorListAdapter
+    {
+        protected ColorListSink ColorSink;
+        public ColorListAdapter(ColorListSink from)
+        {
+            ColorSink = from;
+        }
+        public void Invoke(IList arg0, byte[] arg1)
+        {
+            ColorSink((List<Color>)arg0, arg1);
+        }
+        public static ListReceiveHandler Adapt(ColorListSink from)
+        {
+            return new ListReceiveHandler(new ColorListAdapter(from).Invoke);
+        }
+    }
+}
+[Serializable]
+public enum MenuState
+{
+    Splash,
+    Register,
+    Login,
+    MainMenu,
+    Gift,
+    Announcement,
+    Information,
+    Prepare,
+    Fighting,
+    Tower,
+    Deck,
+    Equip,
+    Store,
+    Setting,
+    Rank,
+    Achievement,
+    Reward,
+    Explore,
+    SubMenu,
+    Summon,
+    Friends,
+    GameHelp,
+    Promotion,
+    War,
+    WarDetail,
+    GiftBox,
+    InputEmail
+}
