@@ -297,6 +297,25 @@ public partial class Globals : MonoBehaviour
         return i != 0;
     }
 
+    virtual public bool isAbleToBuy(System.Collections.Hashtable info)
+    {
+        int i = default(int);
+        if (System.Convert.ToInt32(info["Gold"]) > user_gold)
+        {
+            unable_to_buy = "銅幣不足，無法購買。";
+            i = 0;
+        }
+        else if (System.Convert.ToInt32(info["Token"]) > user_token)
+        {
+            unable_to_buy = "元寶不足，無法購買。";
+            i = 0;
+        }
+        else
+            i = 1;
+
+        return i != 0;
+    }
+
     virtual public System.Collections.IEnumerator updateEquipment()
     {
         UnityEngine.WWWForm form = new UnityEngine.WWWForm();

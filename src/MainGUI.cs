@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 
 public partial class MainGUI : BasicView 
 {
-	public override IEnumerator animateAttack(oneMonster atkInfo, oneMonster defInfo, GameObject atkFbx, GameObject defFbx)
+	public virtual IEnumerator animateAttack(oneMonster atkInfo, oneMonster defInfo, GameObject atkFbx, GameObject defFbx)
 	{
 		yield return new WaitForSeconds(0.5f);
 		if (atkInfo.useMagic)
@@ -181,7 +181,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override void loadMagicTex(string magicID)
+	public virtual void loadMagicTex(string magicID)
 	{
 		Texture2D texMagic2 = null;
 		for (int i = 0; i < effPhoto.Length; i++)
@@ -191,7 +191,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator displayMagic()
+	public virtual IEnumerator displayMagic()
 	{
 		this.effPlane.renderer.enabled = true;
 		Vector3 euler = new Vector3(90, (float)((!Client.isAttack) ? 90 : 270), 0);
@@ -210,7 +210,7 @@ public partial class MainGUI : BasicView
 		this.effPlane.renderer.enabled = false;
 	}
 	
-	public override void CustomBorderLabel(Rect rect, string text, GUIStyle style, Color textColor, Color borderColor, float borderWidth)
+	public virtual void CustomBorderLabel(Rect rect, string text, GUIStyle style, Color textColor, Color borderColor, float borderWidth)
 	{
 		GUI.color = borderColor;
 		GUI.Label(new Rect(rect.x + borderWidth, rect.y, rect.width, rect.height), text, style);
@@ -226,7 +226,7 @@ public partial class MainGUI : BasicView
 		GUI.color = Color.white;
 	}
 	
-	public override void drawStunt()
+	public virtual void drawStunt()
 	{
 		if (!string.IsNullOrEmpty(this.stuntName))
 		{
@@ -237,7 +237,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator displayStunt1(string stunt, int att)
+	public virtual IEnumerator displayStunt1(string stunt, int att)
 	{
 		this.stuntName = stunt;
 		float t = 0;
@@ -256,7 +256,7 @@ public partial class MainGUI : BasicView
 		this.stuntName = null;
 	}
 	
-	public override IEnumerator displayStunt2(string stunt, int att)
+	public virtual IEnumerator displayStunt2(string stunt, int att)
 	{
 		this.stuntName = stunt;
 		float t = 0;
@@ -275,7 +275,7 @@ public partial class MainGUI : BasicView
 		this.stuntName = null;
 	}
 	
-	public override IEnumerator displayStunt3(string stunt, int att)
+	public virtual IEnumerator displayStunt3(string stunt, int att)
 	{
 		this.stuntName = stunt;
 		float t = 0;
@@ -296,7 +296,7 @@ public partial class MainGUI : BasicView
 		this.stuntName = null;
 	}
 	
-	public override IEnumerator displayStunt4(string stunt, int att)
+	public virtual IEnumerator displayStunt4(string stunt, int att)
 	{
 		this.stuntName = stunt;
 		float t = 0;
@@ -318,7 +318,7 @@ public partial class MainGUI : BasicView
 		this.stuntName = null;
 	}
 	
-	public override IEnumerator displayStunt5(string stunt, int att)
+	public virtual IEnumerator displayStunt5(string stunt, int att)
 	{
 		this.stuntName = stunt;
 		float t = 0;
@@ -338,17 +338,17 @@ public partial class MainGUI : BasicView
 		this.stuntName = null;
 	}
 	
-	public override void PushInit(string reg)
+	public virtual void PushInit(string reg)
 	{
 		this.myReg = reg;
 		InvokeRepeating("pushSetup", (float)1, (float)90);
 	}
 	
-	public override void clearPush()
+	public virtual void clearPush()
 	{
 	}
 	
-	public override IEnumerator pushSetup()
+	public virtual IEnumerator pushSetup()
 	{
 		if (Globals.user_ID > 0)
 		{
@@ -368,7 +368,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator fetchGift(int gid, int gType)
+	public virtual IEnumerator fetchGift(int gid, int gType)
 	{
 		if (this.fetching)
 		{
@@ -383,13 +383,13 @@ public partial class MainGUI : BasicView
 		this.showResult = false;
 	}
 	
-	public override void giftBoxSetting()
+	public virtual void giftBoxSetting()
 	{
-		this.currentState = MainGUI.MenuState.GiftBox;
+		this.currentState = MenuState.GiftBox;
 		StartCoroutine(this.globals.getGiftBoxList());
 	}
 	
-	public override void drawGiftBox()
+	public virtual void drawGiftBox()
 	{
 		this.backgroundSrc = "rank_bg";
 		this.drawImage(new Vector2((float)133, (float)20), this.uiTex("rank_title_bg"));
@@ -479,7 +479,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator refreshSearch(string uid)
+	public virtual IEnumerator refreshSearch(string uid)
 	{
 		if (this.showWait)
 		{
@@ -508,7 +508,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator refreshSearch(int ulv)
+	public virtual IEnumerator refreshSearch(int ulv)
 	{
 		if (this.showWait)
 		{
@@ -529,14 +529,14 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override IEnumerator setShowFriend(Hashtable friendInfo)
+	public virtual IEnumerator setShowFriend(Hashtable friendInfo)
 	{
 		this.showFriend = friendInfo;
 		yield return StartCoroutine(this.globals.getFriendInfo(UnityBuiltins.parseInt(string.Empty + this.showFriend["UserID"])));
 		this.showInfo = true;
 	}
 	
-	public override IEnumerator exciteFriend(int fuid)
+	public virtual IEnumerator exciteFriend(int fuid)
 	{
 		if (this.showWait)
 		{
@@ -552,7 +552,7 @@ public partial class MainGUI : BasicView
 		this.showResult = false;
 	}
 
-	public override IEnumerator acceptGiftSingle(int fuid)
+	public virtual IEnumerator acceptGiftSingle(int fuid)
 	{
 		if (!this.showWait)
 		{
@@ -567,7 +567,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator acceptGiftAll()
+	public virtual IEnumerator acceptGiftAll()
 	{
 		if (this.showWait)
 		{
@@ -583,7 +583,7 @@ public partial class MainGUI : BasicView
 		this.showResult = false;
 	}
 
-	public override IEnumerator acceptApply(int fuid, bool yn)
+	public virtual IEnumerator acceptApply(int fuid, bool yn)
 	{
 		if (this.showWait)
 		{
@@ -606,7 +606,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator inviteFriend(int fuid)
+	public virtual IEnumerator inviteFriend(int fuid)
 	{
 		if (this.showWait)
 		{
@@ -645,7 +645,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override void friendsSetting()
+	public virtual void friendsSetting()
 	{
 		if (this.helper.helpStep <= 40)
 		{
@@ -661,11 +661,11 @@ public partial class MainGUI : BasicView
 		this.searchID = string.Empty;
 		this.StartCoroutine(this.globals.getFriendList());
 		this.friendScrollRect = new Rect((float)156, (float)157, (float)790, (float)464);
-		this.currentState = MainGUI.MenuState.Friends;
+		this.currentState = MenuState.Friends;
 		this.ResetScrollView();
 	}
 
-	public override IEnumerator drawFriendDetail()
+	public virtual IEnumerator drawFriendDetail()
 	{
 		Hashtable friendDetail = Globals.friendInfo;
 		this.Label(new Rect(0f, (float)32, (float)960, (float)40), "詳細資訊", new Color((float)220 / 255, (float)53 / 255, (float)5 / 255), (float)35, TextAnchor.MiddleCenter);

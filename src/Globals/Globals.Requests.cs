@@ -5,6 +5,18 @@ using UnityScript.Lang;
 
 public partial class Globals : MonoBehaviour
 {
+    public IEnumerator getSearchList(string id) { return new FriendSearchById(id, this).GetEnumerator(); }
+
+    public IEnumerator getSearchList(int level) { return new FriendSearchByLevel(level, this).GetEnumerator(); }
+
+    public IEnumerator SaleItem(int saleType, object recId, Hashtable item) { return new SellItem(saleType, recId, item, this).GetEnumerator(); }
+
+    public IEnumerator getUserPoint() { return new PointRefresh(this).GetEnumerator(); }
+
+    public IEnumerator useExtra(int extraType) { return new UseExtra(extraType, this).GetEnumerator(); }
+
+    public IEnumerator checkUserPoint(int cost, string pickId) { return new CheckUserPoint(cost, pickId, this).GetEnumerator(); }
+
     internal sealed partial class FriendSearchById
     {
         internal sealed partial class FriendSearchByIdEnumerator
@@ -685,6 +697,19 @@ public partial class Globals : MonoBehaviour
             public ReservedCoroutineEnumerator(Globals owner)
             {
                 Owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 1:
+                        return false;
+                    case 2:
+                        YieldDefault(1);
+                        return false;
+                }
+                return Yield(2, Owner.StartCoroutine_Auto(Owner.getVersion()));
             }
         }
     }

@@ -14,7 +14,7 @@ public class SaleInfoView : BasicView
                 saleColor = new Color(242 / 255f, 225 / 255f, 78 / 255f);
         }
 
-        public override void Awake()
+        public virtual void Awake()
         {
                 main = (MainGUI)gameObject.GetComponent(typeof(MainGUI));
         }

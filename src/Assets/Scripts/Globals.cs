@@ -365,6 +365,16 @@ public partial class Globals : MonoBehaviour {
         yield return StartCoroutine(checkUserByDevice());
 	}
 	
+	public virtual void storeKitSetting()
+	{
+		GoogleIAB.init(frontKey);
+		GoogleIAB.purchaseSucceededEvent += purchaseSucceeded;
+		GoogleIAB.purchaseFailedEvent += purchaseFailed;
+	}
+	void purchaseSucceeded(string sku, string receipt) { StartCoroutine(new BuyToken(sku, receipt, this).GetEnumerator()); }
+	void purchaseFailed(string error) { requestResult = false; requestResultDesc = "購買失敗"; }
+	void OnDestroy() { GoogleIAB.purchaseSucceededEvent -= purchaseSucceeded; GoogleIAB.purchaseFailedEvent -= purchaseFailed; }
+	
 	#endregion
 	#region implemented
 	
@@ -447,6 +457,27 @@ public partial class Globals : MonoBehaviour {
 	
 	#endregion
 	#region http request
+	// Reply convention (the server stand-in follows it): HTTP 200 with a JSON body. An array (jsonObj2) is a success. An object
+	// (jsonObj1, kept on failure too) is a success unless it has a string "Error" (-> requestResultDesc, e.g. "Repeat Login")
+	// or a string "Shutdown" (maintenance: isShutdown, ShutdownText).
+	public virtual IEnumerator doHttpRequest(String name, WWWForm form)
+	{
+		isDoing = true;
+		WWW www = (form == null) ? new WWW(urlBase + name) : new WWW(urlBase + name, form);
+		yield return www;
+		isDoing = false;
+		object reply = (www.error == null) ? MiniJSON.jsonDecode(www.text) : null;
+		jsonObj1 = reply as Hashtable;
+		jsonObj2 = reply as IList;
+		requestResult = jsonObj2 != null || jsonObj1 != null && !(jsonObj1["Error"] is string) && !(jsonObj1["Shutdown"] is string);
+		if (jsonObj1 != null && jsonObj1["Shutdown"] is string)
+		{
+			isShutdown = true;
+			ShutdownText = (string) jsonObj1["Shutdown"];
+		}
+		else if (!requestResult)
+			requestResultDesc = (jsonObj1 != null) ? (string) jsonObj1["Error"] : "網路連線失敗，請稍後再試。";
+	}
 	public virtual IEnumerator RegistUser(String account, String nickname, String pwd, String referrals)
 	{
 		if (!checkLegalName(account) || !checkLegalPass(pwd))
@@ -559,6 +590,28 @@ public partial class Globals : MonoBehaviour {
 		return rawValue + (starValue * 15 * (lv - 1));
     }
     
+    public virtual void updatePointInfo()
+    {
+        if (user_point_info == null) return;
+        user_ActionPoint = Convert.ToInt32(user_point_info["ActionPoint"]);
+        user_AP_MAX = Convert.ToInt32(user_point_info["AP_MAX"]);
+        ChangePointTime = user_point_info["ChangePointTime"] as string;
+    }
+    
+    public virtual TimeSpan timeLeft(String time) { return timeLeft(time, 0); }
+    public virtual TimeSpan timeLeft(String time, int minutes)
+    {
+        DateTime t;
+        if (!DateTime.TryParse(time, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out t)) return TimeSpan.Zero;
+        return t.AddMinutes(minutes) - DateTime.Now - server_time_d;
+    }
+    
+    public virtual void updateServerTime(String now)
+    {
+        server_time = DateTime.Parse(now, System.Globalization.CultureInfo.InvariantCulture);
+        server_time_d = server_time - DateTime.Now;
+    }
+    
     public virtual IEnumerator checkUser(String nickName)
     {
         yield return StartCoroutine(doHttpRequest("checkUser?nickname=" + nickName, null));
@@ -568,6 +621,13 @@ public partial class Globals : MonoBehaviour {
 	public virtual string getDeviceID()
 	{
 		return SystemInfo.deviceUniqueIdentifier + string.Empty;
+	}
+	public virtual string getDeviceType() { return "android"; }
+	public virtual string getPlatformType() { return "Google"; }
+	public virtual string Md5Sum(string strToEncrypt)
+	{
+		byte[] hashBytes = MD5.Create().ComputeHash(new UTF8Encoding().GetBytes(strToEncrypt));
+		return BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLower();
 	}
 	public virtual IEnumerator checkUserByDevice()
 	{
@@ -594,5 +654,48 @@ public partial class Globals : MonoBehaviour {
 		}
 	}
 	
+	#endregion
+	#region battle statics
+	// 出戰的神魔 (CurrentMonsterInfo) 與穿著的裝備
+	public static oneMonster myMonInfo
+	{
+		get
+		{
+			oneMonster mon = new oneMonster(string.Empty + CurrentMonsterInfo["MonsterID"], CurrentMonsterInfo);
+			for (int i = 0; i < activeEquip.Length; i++)
+				if (activeEquip[i] != null)
+					mon.equipment.Push(new oneEquipment(string.Empty + activeEquip[i]["EquipmentID"], i));
+			return mon;
+		}
+	}
+
+	// 對手的神魔："<屬性>,<對手資料>"，資料內含 MonsterID；HP 等以目前關卡 (變異神魔) 為準
+	public static oneMonster detailProperty(string id)
+	{
+		return new oneMonster(id.Substring(id.IndexOf("M-")), MainGUI.currentStageInfo ?? new Hashtable());
+	}
+
+	// 牌組 (HandCard == 1 的活物卡、奇術卡) 洗牌後的 CardID
+	public static UnityScript.Lang.Array getHandCards()
+	{
+		UnityScript.Lang.Array cards = new UnityScript.Lang.Array();
+		foreach (List<object> list in new List<object>[] { ocards, ecards })
+			foreach (Hashtable card in list)
+				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(card["HandCard"], 1))
+					((IList)cards).Insert(UnityEngine.Random.Range(0, cards.length + 1), card["CardID"]);
+		return cards;
+	}
+
+	// NPC 的牌：npcCardSet[關卡]，沒有時用預設牌組 (第一張地圖 1，其餘 2)
+	public static UnityScript.Lang.Array getAIHandCards(int level)
+	{
+		npcDefaultCards = (level > 0) ? npcDefaultCards2 : npcDefaultCards1;
+		IEnumerable ids = (npcCardSet != null && level >= 0 && level < npcCardSet.length) ? (IEnumerable)npcCardSet[level] : npcDefaultCards;
+		UnityScript.Lang.Array cards = new UnityScript.Lang.Array();
+		foreach (object id in ids)
+			if (all_card_info[id] != null)
+				cards.Push(id);
+		return cards;
+	}
 	#endregion
 }

@@ -10,16 +10,16 @@ using UnityScript.Lang;
 
 public partial class MainGUI : BasicView
 {
-    public override Collider getRaycastObject()
+    public virtual Collider getRaycastObject()
     {
         var hit = new RaycastHit();
         var ray = Camera.main.ScreenPointToRay((Vector3)this.originTouchPos);
         return Physics.Raycast(ray, out hit, float.PositiveInfinity) ? hit.collider : null;
     }
 
-    public override void deckSetting() { this.deckSetting(0); }
+    public virtual void deckSetting() { this.deckSetting(0); }
 
-    public override void deckSetting(int type)
+    public virtual void deckSetting(int type)
     {
         if (helper.helpStep <= 18) { helper.forceHelp(18); return; }
         helper.initHelp(32);
@@ -45,7 +45,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void drawDeck()
+    public virtual void drawDeck()
     {
         backgroundSrc = "UI_card_bg";
         drawImage(0, 0, uiTex("UI_cardmenu_title"));
@@ -100,7 +100,7 @@ public partial class MainGUI : BasicView
 	            
 	        }
 			
-			if (helper.helpStep == 36 && !helper.enabled) drawImage(474 + arrow_pos_ary[4].x, arrow_pos_ary[4].y, help_arrow_index != 1 ? "Helper_arrow_1b" : "Helper_arrow_1a", arrow_pos_ary[4].z);
+			if (helper.helpStep == 36 && !helper.enabled) drawImage(474 + arrow_pos_ary[4].x, arrow_pos_ary[4].y, help_arrow_index != 1 ? "Helper_arrow_1b" : "Helper_arrow_1a", arrow_pos_ary[4].z, 1);
 		}
 
         if (Button(960, 0, uiTex("btn_back"), TextAnchor.UpperRight))
@@ -118,7 +118,7 @@ public partial class MainGUI : BasicView
         }
     }
     
-    public override bool checkMonsterMax()
+    public virtual bool checkMonsterMax()
     {
         if (globals.CheckMonsterMax() >= 0)
         {
@@ -128,7 +128,7 @@ public partial class MainGUI : BasicView
         return true;
     }
 
-    public override bool checkCardMax()
+    public virtual bool checkCardMax()
     {
         if (globals.CheckHandCardMax() >= 0)
         {
@@ -138,15 +138,15 @@ public partial class MainGUI : BasicView
         return true;
     }
 
-    public override void gotoItemStore()
+    public virtual void gotoItemStore()
     {
         this.storeSetting(Globals.ExtraStore);
         currentStore = 1;
         equipType = 6;
     }
 
-    public override void gotoTokenStore() { StartCoroutine(gotoTokenStoreThread()); }
-    public override IEnumerator gotoTokenStoreThread()
+    public virtual void gotoTokenStore() { StartCoroutine(gotoTokenStoreThread()); }
+    public virtual IEnumerator gotoTokenStoreThread()
     {
         if (MainGUI.PAID_AVAILIBLE == false) showDialog("目前未開放");
         else
@@ -163,7 +163,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void gotoEquipStore()
+    public virtual void gotoEquipStore()
     {
         if (Globals.user_LV < 10)
             showDialog("人物等級需達10級才能購買裝備");
@@ -176,7 +176,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void storeSetting(IList products)
+    public virtual void storeSetting(IList products)
     {
         this.currentState = MenuState.Store;
 
@@ -192,7 +192,7 @@ public partial class MainGUI : BasicView
         PlayMusic("Store", false);
     }
 
-    public override void drawStore()
+    public virtual void drawStore()
     {
         int bgy = 0;
 
@@ -271,7 +271,7 @@ public partial class MainGUI : BasicView
 
             GUI.color = Color.white;
             this.jStyle_Description.alignment = TextAnchor.UpperLeft;
-            Hashtable card_info = (Hashtable)Globals.all_card_info[this.GetID(this.cardList[this.selectedCard])];
+            Hashtable card_info = (Hashtable)Globals.all_card_info[GetID(this.cardList[this.selectedCard])];
             if (card_info != null && RuntimeServices.ToBool(card_info["Description"]))
             {
                 this.jStyle_Description.fontSize = 16;
@@ -380,14 +380,28 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void SellItem() { StartCoroutine(SellItemThread()); }
-    public override IEnumerator SellItemThread()
+    public virtual void SellItem() { StartCoroutine(SellItemThread()); }
+    public virtual IEnumerator SellItemThread()
     {
         return new SellItemGenerator(this).GetEnumerator();
     }
 
-    public override void dontgotoEquip() { Globals.equipItem = null; }
-    public override void gotoEquip()
+    public virtual void sellItemCheck(string id, int saleType, object recId, Hashtable item)
+    {
+        sellID = id; sellType = saleType; sellResID = recId; sellItem = item;
+        showDialog("確定要出售[" + ((Hashtable)Globals.all_card_info[id])["Name"] + "]?", new string[] { null, "SellItem" });
+    }
+
+    public virtual void BuyItem()
+    {
+        Hashtable card = this.cardList[this.selectedCard] as Hashtable ?? (Hashtable)Globals.all_card_info[this.cardList[this.selectedCard]];
+        if (this.currentStore == 1) StartCoroutine(new Globals.BuyExtra("" + card["ExtraStoreID"], globals).GetEnumerator());
+        else if (this.currentStore == 3) StartCoroutine(new Globals.BuyEquipment("" + card["EquipmentID"], this.equipType, globals).GetEnumerator());
+        else { Globals.tokenInfo = card; GoogleIAB.purchaseProduct("" + card["PlatformID"]); }
+    }
+
+    public virtual void dontgotoEquip() { Globals.equipItem = null; }
+    public virtual void gotoEquip()
     {
         if (Globals.equipItem != null)
         {
@@ -398,7 +412,7 @@ public partial class MainGUI : BasicView
         helper.initHelp(48);
     }
 
-    public override void equipSetting(int type)
+    public virtual void equipSetting(int type)
     {
         this.currentState = MenuState.Equip;
         this.equipType = type;
@@ -412,7 +426,7 @@ public partial class MainGUI : BasicView
         this.selectedCard = -1;
     }
 
-    public override void drawEquip()
+    public virtual void drawEquip()
     {
         backgroundSrc = "UI_card_bg";
         drawImage(0, 0, uiTex("UI_equip_title"));
@@ -484,7 +498,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void drawScrollCards()
+    public virtual void drawScrollCards()
     {
         if (cardList.Count == 0) return;
         if (this.selectedCard >= this.cardList.Count)

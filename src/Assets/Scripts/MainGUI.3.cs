@@ -5,7 +5,7 @@ using UnityEngine;
 
 public partial class MainGUI : BasicView
 {
-    public override void drawRegister()
+    public virtual void drawRegister()
     {
         backgroundSrc = "UI_login_bg";
         if (registerStep == -2) {
@@ -209,7 +209,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void drawLogin()
+    public virtual void drawLogin()
     {
         backgroundSrc = "UI_login_bg";
         drawImage (141, 10, uiTex ("UI_login_title01"));
@@ -253,7 +253,7 @@ public partial class MainGUI : BasicView
 		}
     }
 	
-    public override void drawSplash()
+    public virtual void drawSplash()
     {
         if (Time.timeSinceLevelLoad < splashTime) {//片頭
             backgroundAlpha = Mathf.Abs (2 * Mathf.Sin (Time.timeSinceLevelLoad / splashTime * Mathf.PI * 3));
@@ -310,7 +310,7 @@ public partial class MainGUI : BasicView
         }
     }
 	
-	public override void drawPromotion()
+	public virtual void drawPromotion()
 	{
 		drawImage (18, 0, uiTex ("UI_login_title02"));
 		
@@ -328,14 +328,14 @@ public partial class MainGUI : BasicView
 			selectMenuItem (99);
 	}
 
-    public override IEnumerator showNotice(int aid)
+    public virtual IEnumerator showNotice(int aid)
     {
         noticeId = aid;
         yield return new WaitForSeconds(10);
         noticeId = 0;
     }
 
-    public override void drawAchievementNotice()
+    public virtual void drawAchievementNotice()
     {
         if (Globals.noticeAry.length > 0 && noticeId == 0 && Globals.user_gift == null && Globals.dailyGiftList == null)
             StartCoroutine(showNotice(Convert.ToInt32(Globals.noticeAry.Pop())));
@@ -352,7 +352,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void achiSetting()
+    public virtual void achiSetting()
     {
         rankBoardStyle.normal.background = uiTex("rank_board2");
         rankBoardStyle.border = new RectOffset(30, 30, 30, 30);
@@ -361,7 +361,7 @@ public partial class MainGUI : BasicView
         StartCoroutine (globals.getUserAchievement ());
     }
 
-    public override void drawAchievement()
+    public virtual void drawAchievement()
     {
         //返回
         if (Button(960, 0, uiTex("btn_back"), TextAnchor.UpperRight)) {//返回
@@ -420,7 +420,7 @@ public partial class MainGUI : BasicView
         EndScrollView();
     }
 
-    public override IEnumerator rankSetting()
+    public virtual IEnumerator rankSetting()
     {
         yield return StartCoroutine(globals.getRank(1));
         ResetScrollView();

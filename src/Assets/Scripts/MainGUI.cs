@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public partial class MainGUI : BasicView
 {
-	public override System.Collections.IEnumerator drawReward()
+	public virtual System.Collections.IEnumerator drawReward()
 	{
 		toggleInfo1 = drawMonsterInfo(6, 46, Client.myMonInfo, toggleInfo1);
 		toggleInfo2 = drawMonsterInfo(-6, 46, Client.yourMonInfo, toggleInfo2);
@@ -147,7 +147,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override void exploreSetting()
+	public virtual void exploreSetting()
 	{
 		
 		if(Globals.specialMapInfo != null && Globals.user_LV >= 5)
@@ -187,7 +187,7 @@ public partial class MainGUI : BasicView
 		
 	}
 	
-	public override void drawExplore()
+	public virtual void drawExplore()
 	{
 		
 		backgroundSrc ="UI_level_bg";
@@ -491,7 +491,7 @@ public partial class MainGUI : BasicView
 		
 	}
 	
-	public override IEnumerator warSetting()
+	public virtual IEnumerator warSetting()
 	{
 		backgroundSrc = "UI_crusade_bg";
 		

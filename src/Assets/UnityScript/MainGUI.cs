@@ -11,7 +11,7 @@ using Boo.Lang.Runtime;
 
 public partial class MainGUI : BasicView
 {
-	public override void drawRank()
+	public virtual void drawRank()
 	{
 		if (Button(960, 0, uiTex("btn_back"), TextAnchor.UpperRight))
 		{
@@ -95,7 +95,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator dailyGiftSetting()
+	public virtual IEnumerator dailyGiftSetting()
 	{
 		yield return StartCoroutine_Auto(globals.getLoginAward());
 		if (Globals.dailyGiftList != null)
@@ -105,13 +105,13 @@ public partial class MainGUI : BasicView
 		timeStamp = -1;
 	}
 
-	public override void drawDailyGift()
+	public virtual void drawDailyGift()
 	{
 		backgroundSrc = "UI_login_bg";
 		if (Globals.dailyGiftList != null)
 		{
 			Rect tempRect = drawImage(480, 10, "UI_dailyGift_bg" + Globals.dailyGiftList.Count, TextAnchor.UpperCenter);
-			Label(new Rect(0f, 14f, 960f, 40f), chineseNum[Globals.LoginMonth] + "月每日登入獎勵", new Color(0.9490196f, 0.8f, 0.14117648f), 40, TextAnchor.UpperCenter);
+			Label(new Rect(0f, 14f, 960f, 40f), (Globals.LoginMonth > 10 ? "十" + chineseNum[Globals.LoginMonth - 10] : "" + chineseNum[Globals.LoginMonth]) + "月每日登入獎勵", new Color(0.9490196f, 0.8f, 0.14117648f), 40, TextAnchor.UpperCenter);
 			int x = Globals.LoginCount - 1;
 			for (int i = 0; i < Globals.dailyGiftList.Count; i++)
 			{
@@ -166,14 +166,14 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void emailSetting()
+	public virtual void emailSetting()
 	{
 		rankBoardStyle.normal.background = uiTex("rank_board1");
 		rankBoardStyle.border = new RectOffset(20, 20, 20, 20);
 		currentState = MenuState.InputEmail;
 	}
 
-	public override void drawInputEmail()
+	public virtual void drawInputEmail()
 	{
 		drawImage(-27, -27, "UI_acc_title");
 		GUI.Box(emailRect, string.Empty, rankBoardStyle);
@@ -208,7 +208,7 @@ public partial class MainGUI : BasicView
 		GUI.EndGroup();
 	}
 
-	public override void drawDownloadAssets()
+	public virtual void drawDownloadAssets()
 	{
 		backgroundSrc = "UI_monster_mix_bg0a";
 		backgroundAlpha = 1;
@@ -254,7 +254,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override int CompareLV(object x)
+	public virtual int CompareLV(object x)
 	{
 		object obj = Globals.all_card_info[GetID(x)];
 		if (!(obj is Hashtable))
@@ -265,7 +265,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["LV"]);
 	}
 
-	public override int CompareMonsterLV(object x)
+	public virtual int CompareMonsterLV(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -276,7 +276,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["LV"]);
 	}
 
-	public override int CompareStar(object x)
+	public virtual int CompareStar(object x)
 	{
 		object obj = Globals.all_card_info[GetID(x)];
 		if (!(obj is Hashtable))
@@ -287,7 +287,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["Star"]);
 	}
 
-	public override int CompareActive(object x)
+	public virtual int CompareActive(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -298,7 +298,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["Active"]);
 	}
 
-	public override int CompareATK(object x)
+	public virtual int CompareATK(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -309,7 +309,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["ATK"]);
 	}
 
-	public override int CompareDEF(object x)
+	public virtual int CompareDEF(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -320,7 +320,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["DEF"]);
 	}
 
-	public override int CompareHP(object x)
+	public virtual int CompareHP(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -331,7 +331,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["HP"]);
 	}
 
-	public override int CompareHandCard(object x)
+	public virtual int CompareHandCard(object x)
 	{
 		object obj = x;
 		if (!(x is Hashtable))
@@ -342,7 +342,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["HandCard"]);
 	}
 
-	public override int CompareATKVal(object x)
+	public virtual int CompareATKVal(object x)
 	{
 		object obj = Globals.all_card_info[GetID(x)];
 		if (!(obj is Hashtable))
@@ -353,7 +353,7 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["MyATKVal"]);
 	}
 
-	public override int CompareDEFVal(object x)
+	public virtual int CompareDEFVal(object x)
 	{
 		object obj = Globals.all_card_info[GetID(x)];
 		if (!(obj is Hashtable))
@@ -364,13 +364,13 @@ public partial class MainGUI : BasicView
 		return UnityBuiltins.parseInt(string.Empty + hashtable["MyDEFVal"]);
 	}
 
-	public override void RepeatLogin()
+	public virtual void RepeatLogin()
 	{
 		StartCoroutine_Auto(globals.checkUserByDevice());
 		StartCoroutine_Auto(backMenu());
 	}
 
-	public override void OnApplicationFocus(bool focus)
+	public virtual void OnApplicationFocus(bool focus)
 	{
 		if (focus)
 		{
@@ -381,7 +381,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void OnApplicationPause(bool pause)
+	public virtual void OnApplicationPause(bool pause)
 	{
 	}
 

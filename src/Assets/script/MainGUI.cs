@@ -8,7 +8,7 @@ using UnityScript.Lang;
 
 public partial class MainGUI : BasicView
 {
-	public override void drawWar()
+	public virtual void drawWar()
 	{
 		backgroundSrc = "UI_crusade_bg";
 		drawUserInfo();
@@ -117,7 +117,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator showWarDetail()
+	public virtual IEnumerator showWarDetail()
 	{
 		nowLoading();
 		yield return StartCoroutine_Auto(globals.getWarDetail(currentStageInfo));
@@ -126,7 +126,7 @@ public partial class MainGUI : BasicView
 		ResetScrollView();
 	}
 
-	public override void drawWarDetail()
+	public virtual void drawWarDetail()
 	{
 		if (showInfo)
 		{
@@ -188,7 +188,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator fightSetting()
+	public virtual IEnumerator fightSetting()
 	{
 		Client.gameState = 0;
 		rankBoardStyle.normal.background = uiTex("UI_fight_top03b_2");
@@ -222,6 +222,10 @@ public partial class MainGUI : BasicView
 		monsterObjects[0] = myMonObj;
 		myMonObj.animation.CrossFade("ready");
 		showEffect("Conjuring", monsterPos1);
+		yourMonObj = (GameObject)UnityEngine.Object.Instantiate(monsterFBX(Monster.getDefMonCombo(Globals.myMonInfo.element)), monsterPos2.position, monsterPos2.rotation);
+		monsterObjects[1] = yourMonObj;
+		yourMonObj.animation.CrossFade("ready");
+		showEffect("Conjuring", monsterPos2);
 		handCards = Globals.getHandCards();
 		Client.myHandCards.Clear();
 		Client.myHandCards.Push(handCards.Pop());
@@ -245,7 +249,7 @@ public partial class MainGUI : BasicView
 		hp1Displayed = 0;
 	}
 
-	public override void drawHealthPoint()
+	public virtual void drawHealthPoint()
 	{
 		GUI.color = tintColor;
 		drawImage(331, -22 - frameAdjust.y, uiTex("UI_fight_top02"));
@@ -350,7 +354,7 @@ public partial class MainGUI : BasicView
 		drawImage(954, top, uiTex(RuntimeServices.op_Addition("Char_s_r", (object)enemyHead)), TextAnchor.UpperRight);
 	}
 
-	public override bool drawMonsterInfo(int x, int y, oneMonster info, bool toggle)
+	public virtual bool drawMonsterInfo(int x, int y, oneMonster info, bool toggle)
 	{
 		bool result;
 		if (RuntimeServices.EqualityOperator(info, null))
@@ -423,12 +427,83 @@ public partial class MainGUI : BasicView
 		return result;
 	}
 
-	public override IEnumerator desideCards()
+	// 對戰畫面：血條、雙方神魔資訊、手牌 (點選後按 btn_ok 出牌；自動模式 5 秒未出牌時自動選)、對手的牌、必殺、攻擊動畫
+	public virtual void drawFighting()
+	{
+		if (Client.fightStep >= 2)
+		{
+			if (hp1max == 0f)
+			{
+				hp1max = Client.myMonInfo.HPMAX;
+				hp1 = Client.myMonInfo.HP;
+				hp2max = Client.yourMonInfo.HPMAX;
+				hp2 = Client.yourMonInfo.HP;
+			}
+			toggleInfo1 = drawMonsterInfo(6, 46, Client.myMonInfo, toggleInfo1);
+			toggleInfo2 = drawMonsterInfo(-6, 46, Client.yourMonInfo, toggleInfo2);
+		}
+		drawHealthPoint();
+		Label(new Rect(roundDisplayPos.x - 150, roundDisplayPos.y, 300, 40), "第" + (Client.round + 1) + "回合", Color.white, TextAnchor.UpperCenter);
+		bool choosing = (Client.fightStep == 3 || Client.fightStep == 5) && Client.yourCards == null;
+		bool auto = choosing && Client.isAuto && Time.time - timeStamp > 5f;
+		for (int i = 0; i < 10; i++)
+		{
+			cardPos[i] += (targetPos[i] - cardPos[i]) * 0.2f;
+		}
+		for (int i = 0; i < Client.myHandCards.length; i++)
+		{
+			if (drawSmallCard(cardPos[i].x, cardPos[i].y - deside[i] * 30, Client.myHandCards[i]) && choosing)
+			{
+				deside[i] = 1 - deside[i];
+			}
+		}
+		if (!choosing)
+		{
+			isAutoCardDesided = false;
+		}
+		else if (!isAutoCardDesided && (Button(940, 440, uiTex("btn_ok"), TextAnchor.LowerRight) || auto))
+		{
+			isAutoCardDesided = true;
+			if (auto)
+			{
+				IList ids = client.getMyCards(3, Client.clientState);
+				for (int i = 0; i < Client.myHandCards.length; i++)
+				{
+					deside[i] = ids.Contains(GetID(Client.myHandCards[i])) ? 1 : 0;
+					if (deside[i] == 1) ids.Remove(GetID(Client.myHandCards[i]));
+				}
+			}
+			StartCoroutine(desideCards());
+		}
+		if (Client.yourCards != null)
+		{
+			StartCoroutine(displayCards());
+			for (int i = 0; i < Client.yourCards.length && i < 5; i++)
+			{
+				drawSmallCard(cardPos[i + 5].x, cardPos[i + 5].y, Client.yourCards[i]);
+			}
+		}
+		drawStunt();
+		if (Client.animateAttack)
+		{
+			Client.animateAttack = false;
+			if (Client.isAttack)
+			{
+				StartCoroutine(animateAttack(Client.myMonInfo, Client.yourMonInfo, myMonObj, yourMonObj));
+			}
+			else
+			{
+				StartCoroutine(animateAttack(Client.yourMonInfo, Client.myMonInfo, yourMonObj, myMonObj));
+			}
+		}
+	}
+
+	public virtual IEnumerator desideCards()
 	{
 		return new DesideCardsIterator(this).GetEnumerator();
 	}
 
-	public override IEnumerator displayCards()
+	public virtual IEnumerator displayCards()
 	{
 		if (isAnimate)
 		{
@@ -469,7 +544,7 @@ public partial class MainGUI : BasicView
 		timeStamp = Time.time;
 	}
 
-	public override void displayHealth()
+	public virtual void displayHealth()
 	{
 		if (Client.yourMonInfo.healthValue > 0)
 		{

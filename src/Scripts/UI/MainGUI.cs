@@ -6,7 +6,7 @@ using UnityScript.Lang;
 
 public partial class MainGUI : BasicView
 {
-	public override void drawTower()
+	public virtual void drawTower()
 	{
 		base.backgroundSrc = "UI_card_bg";
 		drawImage(0f, 0f, uiTex("UI_monster_title"));
@@ -376,7 +376,7 @@ public partial class MainGUI : BasicView
 		EndScrollView();
 		if (towerType == 0)
 		{
-			if (Spinner(678f, 16f, TOWER_SORT_TYPE_STR))
+			if (Spinner(678, 16, TOWER_SORT_TYPE_STR))
 			{
 				towerSetting();
 			}
@@ -411,12 +411,12 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void SSynth()
+	public virtual void SSynth()
 	{
 		synthPhase = 2;
 	}
 
-	public override void towerSettingOldTmp()
+	public virtual void towerSettingOldTmp()
 	{
 		currentState = MenuState.Tower;
 		base.backgroundSrc = "UI_fight_bg1";
@@ -436,7 +436,7 @@ public partial class MainGUI : BasicView
 		demoMonster = (GameObject)UnityEngine.Object.Instantiate(monsterFBX((string)monster["MonsterID"]), demoMonsterPos.position, Quaternion.Euler(0f, 150f, 0f));
 	}
 
-	public override void drawTowerOldTmp()
+	public virtual void drawTowerOldTmp()
 	{
 		drawUserInfo();
 		GUI.DrawTexture(new Rect(300f, 60 + (screenHeight - 520) / 2, 512f, 512f), renderTex);

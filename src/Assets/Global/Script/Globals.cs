@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class Globals : MonoBehaviour
 {
-	private System.Collections.IEnumerator checkVersion()
+	private System.Collections.IEnumerator getVersion()
 	{
 		loadingDescription = "取得版本資訊...\n";
 		yield return StartCoroutine(doHttpRequest("getVersion",null));
@@ -69,7 +69,7 @@ public partial class Globals : MonoBehaviour
 			yield return StartCoroutine(getStageOpenCount());
 			
 			if (IsPending) {
-				string SeptenaryText = JSON.JsonEncode(all_card_info);
+				string SeptenaryText = MiniJSON.jsonEncode(all_card_info);
 				EncryptedPlayerPrefs.SetString("all_card_info", SeptenaryText);
 				loadingDescription += "儲存資料\n";
 			}
@@ -213,7 +213,7 @@ public partial class Globals : MonoBehaviour
 	}
 	
 	
-	private System.Collections.IEnumerator getStoreList() {
+	public System.Collections.IEnumerator getStoreList() {
 		WWWForm requestForm = new WWWForm();			
 		requestForm.AddField("userid",  user_ID+string.Empty);
 		requestForm.AddField("CheckKey",CheckKey+string.Empty);

@@ -139,7 +139,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void EndGame()
+    public virtual void EndGame()
     {
         client.EndGame();
         StartCoroutine_Auto(this.backMenu());
@@ -194,7 +194,7 @@ public partial class MainGUI : BasicView
         menuRotateGesture = false;
     }
 
-    public override Texture2D magicTex(string name)
+    public virtual Texture2D magicTex(string name)
     {
         Texture2D texture;
         if (BasicView.guiTextures.ContainsKey(name))
@@ -217,6 +217,15 @@ public partial class MainGUI : BasicView
             texture = (Texture2D)loaded;
         }
         return texture;
+    }
+
+    public virtual Texture2D cardTex(string name)
+    {
+        if (!BasicView.guiTextures.ContainsKey(name))
+        {
+            BasicView.guiTextures[name] = loader.loadCard(name);
+        }
+        return (Texture2D)BasicView.guiTextures[name];
     }
 
     public static string GetID(object obj)
@@ -296,18 +305,18 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override IEnumerator loadScene(string name, Vector3 pos)
+    public virtual IEnumerator loadScene(string name, Vector3 pos)
     {
         return new SceneLoader(name, pos, this).GetEnumerator();
     }
 
-    public override GameObject monsterFBX(string name)
+    public virtual GameObject monsterFBX(string name)
     {
         name = name.ToLower().Replace("-", "_");
         return (GameObject)loader.loadMonster(name);
     }
 
-    public override void showEffect(string name, Transform parent)
+    public virtual void showEffect(string name, Transform parent)
     {
         GameObject prefab = (GameObject)Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Particals/", name));
         if (prefab == null)
@@ -323,17 +332,17 @@ public partial class MainGUI : BasicView
         this.PlaySound(name);
     }
 
-    public override Vector2 adjustScreenPos(Vector2 pos)
+    public virtual Vector2 adjustScreenPos(Vector2 pos)
     {
         return new Vector2(pos.x / windowScale - frameAdjust.x, (Screen.height - pos.y) / windowScale -frameAdjust.y);
     }
 
-    protected override void achiNumber(Vector2 pos, string number, Texture2D tex, TextAlignment align)
+    protected virtual void achiNumber(Vector2 pos, string number, Texture2D tex, TextAlignment align)
     {
         drawText(pos, new Vector2((float)(tex.width / 11), (float)tex.height), 0, number, tex, 11, 48, align);
     }
 
-    protected override void drawNumber3D(Vector3 pos, int number)
+    protected virtual void drawNumber3D(Vector3 pos, int number)
     {
         Vector3 screenPos = this.camera.WorldToScreenPoint(pos);
         Vector2 value = this.adjustScreenPos(new Vector2(screenPos.x, screenPos.y));
@@ -727,18 +736,18 @@ public partial class MainGUI : BasicView
         this.drawAchievementNotice();
     }
 
-    public override void Accept()
+    public virtual void Accept()
     {
         StartCoroutine_Auto(this.backMenu());
         client.Accept();
     }
 
-    public override void Reject()
+    public virtual void Reject()
     {
         client.Reject();
     }
 
-    public override IEnumerator backMenu()
+    public virtual IEnumerator backMenu()
     {
         this.rotateTower = -1.2217305f;
         backgroundSrc = null;
@@ -788,7 +797,7 @@ public partial class MainGUI : BasicView
         yield break;
     }
 
-    public override void drawMainMenu()
+    public virtual void drawMainMenu()
     {
         if (!isShowDialog)
         {
@@ -819,7 +828,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override void drawMenu()
+    public virtual void drawMenu()
     {
         isMenuShown = true;
         backgroundSrc = null;
@@ -937,7 +946,7 @@ public partial class MainGUI : BasicView
         }
     }
 
-    public override string getMainMenuBg()
+    public virtual string getMainMenuBg()
     {
         return "mainmenu_plane";
     }

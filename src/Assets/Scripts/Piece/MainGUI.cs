@@ -6,7 +6,7 @@ using P31RestKit.MiniJSON;
 
 public partial class MainGUI : BasicView{
 	
-	public override void drawFriends()
+	public virtual void drawFriends()
 	{
 		backgroundSrc = "rank_bg";
 		drawImage(new Vector2(133,20),uiTex("rank_title_bg"));
@@ -81,7 +81,7 @@ public partial class MainGUI : BasicView{
 		if(showWait)	drawImage(480,320,uiTex("00_loading2"),Mathf.FloorToInt(Time.time*300/12)*12,1);
 	}
 	
-	public override void drawFriendBoard(int mode)
+	public virtual void drawFriendBoard(int mode)
 	{
 		rankBoardStyle.normal.background=uiTex("rank_board1");
 		rankBoardStyle.border=new RectOffset(20,20,20,20);
@@ -252,7 +252,7 @@ public partial class MainGUI : BasicView{
 		
 	}
 	
-	public override void towerSetting()
+	public virtual void towerSetting()
 	{
 		if(helper.helpStep<=18)
 		{

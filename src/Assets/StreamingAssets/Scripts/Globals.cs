@@ -8,8 +8,39 @@ using UnityScript.Lang;
 using Hashtable = System.Collections.Hashtable;
 
 public partial class Globals : MonoBehaviour {
+	public IEnumerator getWarResult(string BattleID, int damage) { return new BattleDamageCoroutine(BattleID, damage, this).GetEnumerator(); }
+	public IEnumerator getWarDetail(Hashtable BattleInfo) { return new BattleDetailGenerator(BattleInfo, this).GetEnumerator(); }
+	public IEnumerator getWarAward(string BattleID) { return new WarAwardGenerator(BattleID, this).GetEnumerator(); }
+	public IEnumerator getLoginAward() { return new LoginAwardGenerator(this).GetEnumerator(); }
+	public IEnumerator getNotice() { return new NoticeGenerator(this).GetEnumerator(); }
+	public object CompareDamage(object x) { return Convert.ToInt32(((Hashtable)x)["ATK_Total"]); }
+
 	internal sealed partial class BattleDamageCoroutine : Boo.Lang.GenericGenerator<Coroutine> {
+		internal string BattleId;
+		internal int Attack;
+		internal Globals Owner;
+
+		public BattleDamageCoroutine(string BattleID, int damage, Globals self_) {
+			BattleId = BattleID;
+			Attack = damage;
+			Owner = self_;
+		}
+
+		public override IEnumerator<Coroutine> GetEnumerator() {
+			return new BattleDamageCoroutine.BattleDamageEnumerator(BattleId, Attack, Owner);
+		}
+
 		internal sealed partial class BattleDamageEnumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator {
+			internal WWWForm Form;
+			internal string BattleId;
+			internal int Attack;
+			internal Globals Owner;
+			public BattleDamageEnumerator(string BattleID, int damage, Globals self_) {
+				BattleId = BattleID;
+				Attack = damage;
+				Owner = self_;
+			}
+
 			public override bool MoveNext() {
 				switch (_state) {
 					case 1:

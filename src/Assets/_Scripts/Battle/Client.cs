@@ -422,6 +422,7 @@ public partial class Client: MonoBehaviour {
 		yourValue = 0;
 		yourMonsterID = null;
 		clientState = 0;	// reset game state
+		gameState = 1;
 		SendData("1" + myValue);
 		return;
 	}
@@ -481,23 +482,26 @@ public partial class Client: MonoBehaviour {
 			string str = fightStep + Monster.getDefMonCombo(Globals.myMonInfo.element);
 			data = "2" + str;
 			break;
-		case '3':
-			data = cmd.ToString();
-			break;
-		// for set left cards.
 		case '5':
-		// for the first-time
 		case '8':
-			if (cmd == '5')
-				yield return new WaitForSeconds(0.2f);
+			yield break;
+		// for set left cards.
+		case '3':
+		// for the first-time
+		case '4':
+			if (cmd == '3') {
+				yield return new WaitForSeconds(0.5f);
+				fightStep = 7;
+			}
 			myMonInfo.plusAry(myCards);
 			yourMonInfo.minusAry(myCards);
-			myCards = getAICards(data[1].ToString(), 0);
-			yourMonInfo.plusAry(myCards);
-			myMonInfo.minusAry(myCards);
+			yourCards = getAICards(data.Substring(1), 0);
+			yourMonInfo.plusAry(yourCards);
+			myMonInfo.minusAry(yourCards);
 			if (myMonInfo.compare(2, 1) == USEEQ.NO)
 				myMonInfo.plusAry(myCards);
 			yourMonInfo.useEquipment(yourMonInfo.equipment);
+			data = string.Empty;
 			break;
 		}
 		StartCoroutine(RecieveData("0," + fightStep + "," + data));
@@ -516,6 +520,7 @@ public partial class Client: MonoBehaviour {
 		switch (step) {
 		// 預備階段：(猜拳)
 		case 1:
+			if (isAI) goto case 2;
 			if (int.Parse(strs[2]) >= myValue)
 				clientState = 1;	// 攻擊AI
 			else
@@ -528,14 +533,14 @@ public partial class Client: MonoBehaviour {
 			isAttack = (clientState == 1);
 			yourMonsterID = Globals.myMonInfo.element + ","+strs[2];
 			
-			myMonInfo = Globals.detailProperty(yourMonsterID);
+			myMonInfo = Globals.myMonInfo;
 			myMonInfo.setAddtionInfo();
 			yourMonInfo = Globals.detailProperty(yourMonsterID);
 			myHealthValue = myMonInfo.HP;
 			yourHealthValue = yourMonInfo.HP;
 			if (DEBUG_CLIENT) Debug.Log("2 "+myMonInfo.Dump());
 			yield return new WaitForSeconds(2);
-			fightStep = 3;
+			StartCoroutine(nextStep());
 			myMonInfo.reset();
 			break;
 		// 生成後卡
@@ -592,7 +597,6 @@ public partial class Client: MonoBehaviour {
 				yourMonInfo.useEquipment(yourMonInfo.equipment);
 				break;
 			case 2:
-				yourMonInfo = Globals.detailProperty(yourMonsterID);
 				break;
 			}
 			if (DEBUG_CLIENT) {
@@ -665,6 +669,8 @@ public partial class Client: MonoBehaviour {
 			}
 			break;
 		case 9:
+			win = (int)((myMonInfo.HP > 0) ? Enum.Finish.RIGHT : Enum.Finish.LEFT);
+			gameState = 3;
 			break;
 		}
 		yield return new WaitForSeconds(Time.fixedDeltaTime);
@@ -746,7 +752,33 @@ public partial class Client: MonoBehaviour {
 				}
 			}
 		}
+		if (isAI && fightStep == 4) {
+			myCards.Clear();
+			SendData("4");
+		}
 		yield return null;
+	}
+
+	// 自動出卡：手牌中攻擊 (防守時防禦) 最高的 n 張
+	public virtual UnityScript.Lang.Array getMyCards(int n, int state) {
+		List<object> cards = new List<object>();
+		foreach (object card in myHandCards)
+			cards.Add(MainGUI.GetID(card));
+		string key = isAttack ? "MyATKVal" : "MyDEFVal";
+		cards.Sort((a, b) => oneMonster.cardValue(b, key) - oneMonster.cardValue(a, key));
+		return new UnityScript.Lang.Array(cards.GetRange(0, Math.Min(n, cards.Count)));
+	}
+
+	public virtual UnityScript.Lang.Array getOppoCards(string csv) {
+		return new UnityScript.Lang.Array(csv.Split(","[0]));
+	}
+
+	// AI 從牌組隨機出 1~3 張
+	public virtual UnityScript.Lang.Array getAICards(string cards, int n) {
+		UnityScript.Lang.Array ary = new UnityScript.Lang.Array();
+		for (int i = UnityEngine.Random.Range(1, 4); i > 0 && aiHandCard.length > 0; i--)
+			ary.Push(aiHandCard[UnityEngine.Random.Range(0, aiHandCard.length)]);
+		return ary;
 	}
 
 	public virtual void Main() {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
 using Boo.Lang;
@@ -6,12 +7,63 @@ using Boo.Lang;
 public partial class MainGUI : BasicView
 {
 	
-	public override void drawStar(float x, float y, int numOfStar)
+	public virtual void drawStar(float x, float y, int numOfStar)
 	{
 		for (int i = 0; i < numOfStar; i++)
 		{
 			drawImage(x+100-25*i, y, cardTex("card_btn_3_l"));
 		}
+	}
+	
+	public virtual Hashtable drawCard(int x, int y, object card, bool flag)
+	{
+		Hashtable rec = card as Hashtable;
+		string id = GetID(card);
+		Hashtable info = id == null ? null : (Globals.all_card_info[id] as Hashtable ?? rec);
+		if (info == null) return null;
+		Func<string, object> v = k => (rec != null && rec[k] != null) ? rec[k] : info[k];
+		drawImage(new Rect(x, y, normalCardSize.x, normalCardSize.y), cardTex(id + "_l"));
+		Label(new Rect(x, y + 10, normalCardSize.x, 40), string.Empty + info["Name"], Color.white, 26, TextAnchor.MiddleCenter);
+		drawStar(x + 8, y + 50, Convert.ToInt32(info["Star"]));
+		if (info["Attribute"] != null) drawImage(x + 180, y + 8, cardTex("card_element" + info["Attribute"] + "_l"));
+		if (v("LV") != null) Label(x + 16, y + 230, "LV" + v("LV"), Color.white);
+		if (v("HP") != null) Label(x + 110, y + 230, "HP " + v("HP"), Color.white);
+		object atk = v("ATK") ?? info["MyATKVal"], def = v("DEF") ?? info["MyDEFVal"];
+		if (atk != null) { drawImage(x + 10, y + 270, cardTex("card_btn_1_l")); Label(x + 50, y + 272, string.Empty + atk, Color.white); }
+		if (def != null) { drawImage(x + 120, y + 270, cardTex("card_btn_2_l")); Label(x + 160, y + 272, string.Empty + def, Color.white); }
+		if (flag && rec != null && currentState == MenuState.Deck)
+		{
+			bool inHand = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rec["HandCard"], 1);
+			if (Button(x + normalCardSize.x / 2, y + normalCardSize.y + 17, uiTex(inHand ? "btn_unequip" : "btn_equip"), TextAnchor.UpperCenter))
+			{
+				rec["HandCard"] = inHand ? 0 : 1;
+				if (!inHand && globals.CheckHandCardNum() == 1) { rec["HandCard"] = 0; showDialog(Globals.HanCardErrorMessage); }
+			}
+		}
+		else if (flag && rec != null && currentState == MenuState.Equip)
+		{
+			Hashtable worn = Globals.activeEquip[equipType];
+			if (Button(x + normalCardSize.x / 2, y + normalCardSize.y + 17, uiTex(worn == rec ? "btn_unequip" : "btn_equip"), TextAnchor.UpperCenter))
+			{
+				if (worn != rec && !globals.isAbleToDress(info)) showDialog(Globals.unable_to_dress);
+				else
+				{
+					if (worn != null) worn["Active"] = 0;
+					rec["Active"] = worn == rec ? 0 : 1;
+					Globals.activeEquip[equipType] = worn == rec ? null : rec;
+					globals.updateEquipEffect();
+				}
+			}
+		}
+		return info;
+	}
+	
+	public virtual bool drawSmallCard(float x, float y, object card)
+	{
+		Hashtable rec = card as Hashtable;
+		bool clicked = Button(new Rect(x, y, smallCardSize.x, smallCardSize.y), cardTex(GetID(card)), true);
+		if (rec != null && rec["LV"] != null) Label(new Rect(x, y + smallCardSize.y - 30, smallCardSize.x, 30), "LV" + rec["LV"], Color.white, 20, TextAnchor.MiddleCenter);
+		return clicked;
 	}
 	
 	public override void drawDialog()
@@ -43,7 +95,7 @@ public partial class MainGUI : BasicView
 		isWarTicket = false;
 	}
 	
-	public override bool showRecieveCard ()
+	public virtual bool showRecieveCard ()
 	{
 		
 		if (Globals.recievedCardInfo != null && !isShowCard)
@@ -71,7 +123,26 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override void drawRecieveWarTicket ()
+	public virtual void drawRecieveCard ()
+	{
+		Rect r = drawImage(screenWidth/2, screenHeight/2, uiTex("UI_fight_report_bg"), TextAnchor.MiddleCenter);
+		Label(r, "\n獲得新卡片", warTextColor2, 43, TextAnchor.UpperCenter);
+		Hashtable info = drawCard((int)(r.x+100), (int)(r.y+122), Globals.recievedCardInfo, false);
+		if (info != null) Label(warHintTextRect, "恭喜獲得[" + info["Name"] + "]!", Color.white, 28);
+		if (SuperButton(r.x+594, r.y+395, uiTex("btn_ok2")))
+		{
+			Globals.recievedCardInfo = null;
+			closeDialog();
+			if (!showRecieveCard() && Client.win == (int)Enum.Finish.FIVECARD)
+			{
+				Client.win = 0;
+				StartCoroutine_Auto(loadScene(null, Vector3.zero));
+				exploreSetting();
+			}
+		}
+	}
+	
+	public virtual void drawRecieveWarTicket ()
 	{
 		float time = Time.time-timeStamp;	// 消息序列時間
 		
@@ -151,13 +222,13 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public override void showUseExtraDialog ()
+	public virtual void showUseExtraDialog ()
 	{
 		isShowDialog = true;
 		isShowUse = true;
 	}
 	
-	public override void drawUseDialog()
+	public virtual void drawUseDialog()
 	{
 		// 使用附掛道具對話
 		
@@ -228,7 +299,7 @@ public partial class MainGUI : BasicView
 		GUI.EndGroup();
 	}
 	
-	public override void drawUserInfo()
+	public virtual void drawUserInfo()
 	{
 		// 頭像
 		drawImage(0, -10, uiTex("UI_playertop"));
@@ -278,7 +349,7 @@ public partial class MainGUI : BasicView
 		
 	}
 	
-	public override void drawInformation()
+	public virtual void drawInformation()
 	{
 		GUI.Box(informationRect, string.Empty);
 
@@ -292,7 +363,7 @@ public partial class MainGUI : BasicView
 		EndScrollView();
 	}
 	
-	public override void drawAnnouncement()
+	public virtual void drawAnnouncement()
 	{
 		GUI.Box(settingRect, string.Empty);
 
@@ -309,7 +380,7 @@ public partial class MainGUI : BasicView
 		EndScrollView();
 	}
 	
-	public override void drawSetting()
+	public virtual void drawSetting()
 	{
 		GUI.Box(settingRect, string.Empty);
 		
@@ -336,7 +407,7 @@ public partial class MainGUI : BasicView
 		
 	}
 	
-	public override void drawPrepare()
+	public virtual void drawPrepare()
 	{
 		
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MiniJSON;
 
 [System.Serializable]
 public partial class MainGUI : BasicView {
@@ -500,12 +499,12 @@ public partial class MainGUI : BasicView {
 	};
 	/*********************************/
 	
-	public override void Awake() {
+	public virtual void Awake() {
 		Application.targetFrameRate = 30;
 	}
 	
 	// Use this for initialization
-	public override void Start () {
+	public virtual void Start () {
 		soundSetting();
 		
 		WebMediator.Install();
@@ -562,7 +561,7 @@ public partial class MainGUI : BasicView {
 		anglePerItem = 360f/((string[]) menuIconName).Length;
 	}
 	
-    public override void turnWheel() {
+    public virtual void turnWheel() {
   		if(rotAngle!=targetAngle)
 		{
 			if(isDown)
@@ -574,14 +573,14 @@ public partial class MainGUI : BasicView {
 		}
     }
 	
-	public override void updateUserPointThread() {
+	public virtual void updateUserPointThread() {
 		StartCoroutine(updateUserPoint());
 		
 		if(loadingSec >0)
 			loadingSec -=1;
 	}
 	
-	public override IEnumerator updateUserPoint(){
+	public virtual IEnumerator updateUserPoint(){
 		if(Time.time - this.lastUpdateTime < 10)
 			yield break;
 		
@@ -598,14 +597,14 @@ public partial class MainGUI : BasicView {
 		}
 	}
 	
-	public override void nowLoading() {
+	public virtual void nowLoading() {
 
 		loadingSec = 2;
 		if(this.backgroundSrc==null)
 			backgroundSrc = "00_loading";
 	}
 	
-	public override void loadingComplete() {
+	public virtual void loadingComplete() {
 
 		loadingSec = 0;
 

@@ -2,10 +2,41 @@ using System.Collections;
 
 public partial class Globals : UnityEngine.MonoBehaviour
 {
+    public IEnumerator exciteFriend(int fuid) { return new Globals.FriendExcitionCoroutine(fuid, this).GetEnumerator(); }
+
+    public IEnumerator getGift(int fuid) { return new Globals.FriendGiftCoroutine(fuid, this).GetEnumerator(); }
+
+    public IEnumerator getFriendGiftNotice() { return new Globals.FriendGiftNoticeCoroutine(this).GetEnumerator(); }
+
+    public IEnumerator getFriendInvitedNotice() { return new Globals.FriendInvitedNoticeCoroutine(this).GetEnumerator(); }
+
+    public IEnumerator acceptApply(int fuid, bool yn) { return new Globals.ApplyFriendCoroutine(fuid, yn, this).GetEnumerator(); }
+
     internal sealed partial class GiftBoxNoticeCoroutine : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
+        internal Globals Owner;
+
+        public GiftBoxNoticeCoroutine(Globals self_)
+        {
+            this.Owner = self_;
+        }
+
+        public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator()
+        {
+            return new Globals.GiftBoxNoticeCoroutine.GiftBoxNoticeEnumerator(this.Owner);
+        }
+
         internal sealed partial class GiftBoxNoticeEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
+            internal UnityEngine.WWWForm Form;
+
+            internal Globals Owner;
+
+            public GiftBoxNoticeEnumerator(Globals self_)
+            {
+                this.Owner = self_;
+            }
+
             public override bool MoveNext()
             {
                 switch (this._state)

@@ -6,7 +6,7 @@ using UnityScript.Lang;
 
 public partial class MainGUI : BasicView
 {
-	public override void selectMenuItem(object item)
+	public virtual void selectMenuItem(object item)
 	{
 		if (lockMenuSelect >= 0 && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, lockMenuSelect))
 		{
@@ -118,12 +118,12 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void subMenuBack()
+	public virtual void subMenuBack()
 	{
 		selectMenuItem(99);
 	}
 
-	public override void drawSubMenu()
+	public virtual void drawSubMenu()
 	{
 		backgroundSrc = "rank_bg";
 		if (Button(960, 0, uiTex("btn_back"), TextAnchor.UpperRight))
@@ -176,7 +176,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void summonSetting()
+	public virtual void summonSetting()
 	{
 		rankBoardStyle.normal.background = this.uiTex("rank_board1");
 		rankBoardStyle.border = new RectOffset(20, 20, 20, 20);
@@ -195,7 +195,7 @@ public partial class MainGUI : BasicView
 		this.demoMonster = (UnityEngine.Object.Instantiate(@object, this.demoMonsterPos.position + this.summonParticalPos, Quaternion.identity) as GameObject);
 	}
 
-	public override void drawSummon()
+	public virtual void drawSummon()
 	{
 		if (MainGUI.summonState == 1)
 		{
@@ -242,7 +242,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void drawPaidSummon()
+	public virtual void drawPaidSummon()
 	{
 		Hashtable hashtable = null;
 		int num = default(int);
@@ -317,7 +317,7 @@ public partial class MainGUI : BasicView
 		GUI.EndGroup();
 	}
 
-	public override void drawFreeSummon()
+	public virtual void drawFreeSummon()
 	{
 		object obj = Globals.all_card_info["U-001"];
 		if (!(obj is Hashtable))
@@ -357,7 +357,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override bool checkToken(int cost)
+	public virtual bool checkToken(int cost)
 	{
 		int result;
 		if (this.globals.user_token >= cost)
@@ -383,7 +383,7 @@ public partial class MainGUI : BasicView
 		return result != 0;
 	}
 
-	public override bool checkSummonPoint(int cost)
+	public virtual bool checkSummonPoint(int cost)
 	{
 		int result;
 		if (Globals.user_SummonPoint >= cost)
@@ -402,7 +402,7 @@ public partial class MainGUI : BasicView
 		return result != 0;
 	}
 
-	public override void DoSummon()
+	public virtual void DoSummon()
 	{
 		this.fadeInAlpha = 1f;
 		MainGUI.timeStamp = Time.time;
@@ -412,7 +412,7 @@ public partial class MainGUI : BasicView
 		this.PlaySound("summon");
 	}
 
-	public override void drawSummonAnimation()
+	public virtual void drawSummonAnimation()
 	{
 		this.backgroundSrc = "UI_summon_bg2";
 		float num = 0.8f + Mathf.Sin(Time.time * this.summonBlinkFrequency) * 0.2f;
@@ -469,7 +469,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override void drawSummonResult()
+	public virtual void drawSummonResult()
 	{
 		this.backgroundSrc = "UI_summon_bg2";
 		Color color = GUI.color;
@@ -549,7 +549,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 
-	public override IEnumerator rewardSetting()
+	public virtual IEnumerator rewardSetting()
 	{
 		return new BattleResultSequence(this).GetEnumerator();
 	}

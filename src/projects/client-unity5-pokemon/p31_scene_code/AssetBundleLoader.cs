@@ -10,7 +10,7 @@ public class AssetBundleLoader : MonoBehaviour
 {
 
 
-	private	 string bundleServerBase = "http://203.0.113.10/SWDCard/asset_bundles/";
+	public	 string bundleServerBase = "http://203.0.113.10/SWDCard/asset_bundles/";
 	private	 bool testForDownload;
 	private	 AssetBundle soundBundle;
 	private	 AssetBundle cardBundle;

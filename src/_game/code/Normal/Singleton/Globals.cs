@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public partial class Globals : MonoBehaviour {
-	public IEnumerator doGetSummonList () {
+	public IEnumerator getSummonList () {
 		yield return StartCoroutine(doHttpRequest("getSummonList", null));
 		if (requestResult) {
 			SummonList = jsonObj2;
@@ -30,7 +30,29 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doGetRank(int rankType){ //rankType 0=lv , 1=gold , 2=pk
+	// reply field "RecieveCard": the new record; its id field tells the kind: MonsterRecID -> mcards, CardRecID -> ocards
+	// (CardID "O-...") or ecards, EquipmentRecID -> user_equipments[EQUIP_TYPE_NAME[Type]] (Type = slot number 0-5)
+	public void handleRecieveCard () {
+		recievedCardInfo = jsonObj1["RecieveCard"] as Hashtable;
+		if (recievedCardInfo == null) return;
+		if (recievedCardInfo["MonsterRecID"] != null)
+			mcards.Add(recievedCardInfo);
+		else if (recievedCardInfo["CardRecID"] != null)
+			((string.Empty + recievedCardInfo["CardID"]).StartsWith("O") ? ocards : ecards).Add(recievedCardInfo);
+		else if (recievedCardInfo["EquipmentRecID"] != null) {
+			(user_equipments[EQUIP_TYPE_NAME[System.Convert.ToInt32(recievedCardInfo["Type"])]] as IList).Add(recievedCardInfo);
+			(all_card_info[recievedCardInfo["EquipmentID"]] as Hashtable)["Owned"] = "Yes";
+		}
+	}
+	
+	// reply field "AchievementNotice": array of the achievement ids newly completed by this request
+	public void handleAchieveNotice () {
+		var ids = jsonObj1["AchievementNotice"] as IList;
+		if (ids == null) return;
+		foreach (var id in ids) noticeAry.Push(System.Convert.ToInt32(id));
+	}
+	
+	public IEnumerator getRank(int rankType){ //rankType 0=lv , 1=gold , 2=pk
 		if (UserRank[rankType] != null) {
 			var userRankInfo = UserRank[rankType];
 			var updateTime = (float)userRankInfo["updateTime"];
@@ -52,7 +74,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator getMyAchievementList (){
+	public IEnumerator getUserAchievement (){
 		if (Time.time - userAchievementUpdatedTime < 60) yield break;
 		var requestWForm = new WWWForm();
 		requestWForm.AddField("userid", string.Empty+user_ID);
@@ -75,7 +97,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator addMyAchievement(int AchievementID, float addPercentage){
+	public IEnumerator addAchievementPer(int AchievementID, float addPercentage){
 		if (myAchievementList[AchievementID]<1) {
 			var requestWForm = new WWWForm();
 			requestWForm.AddField("userid", string.Empty+user_ID);
@@ -91,7 +113,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doGetExploreMap(){
+	public IEnumerator getExploreMap(){
 		yield return StartCoroutine(doHttpRequest("getExploreMap", null));
 		if (requestResult) {
 			exploreMapAry = jsonObj2;
@@ -100,7 +122,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doGetSpecialMap(){
+	public IEnumerator getSpecialMap(){
 		var requestWForm = new WWWForm();
 		requestWForm.AddField("UserID", string.Empty+user_ID);
 		requestWForm.AddField("CheckKey", string.Empty+CheckKey);
@@ -122,7 +144,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doGetStageOpenCount(){
+	public IEnumerator getStageOpenCount(){
 		yield return StartCoroutine(doHttpRequest("getStageOpenCount", null));
 		if (requestResult) {
 			maxLevel = int.Parse(string.Empty+jsonObj1["Result"]);
@@ -130,7 +152,7 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doGetStagePass(){
+	public IEnumerator getStagePass(){
 		//地探進度
 		stagePass = EncryptedPlayerPrefs.GetInt("stagePass", 0);
 		stageSmallPass = stagePass / 5;
@@ -154,7 +176,20 @@ public partial class Globals : MonoBehaviour {
 		yield return 1;
 	}
 	
-	public IEnumerator doFightExplore(string stageId){
+	public void updateStagePass(string stageId){
+		int s_id = int.Parse(stageId.Substring(3, 3));
+		if (MainGUI.exploreTopLevel == -1) {
+			if (s_id > SpecialPassStage) SpecialPassStage = s_id;
+		} else if (s_id > stagePass) {
+			stagePass = s_id;
+			stageSmallPass = stagePass / 5;
+			topLevelPass = stageSmallPass / 5;
+			if (topLevelPass >= maxLevel)  topLevelPass = maxLevel - 1;
+			EncryptedPlayerPrefs.SetInt("stagePass", stagePass);
+		}
+	}
+	
+	public IEnumerator getExploreWinResult(string stageId){
 		win_type = 0;
 		var requestWForm = new WWWForm();
 		requestWForm.AddField("UserID", string.Empty+user_ID);
@@ -203,7 +238,7 @@ public partial class Globals : MonoBehaviour {
 	}
 	
 	//是否要地圖打架
-	public IEnumerator getMyWarList(){
+	public IEnumerator getWarList(){
 		if (user_ID > 0) {
 			var requestWForm = new WWWForm();
 			requestWForm.AddField("UserID", string.Empty + user_ID);

@@ -438,6 +438,47 @@ public partial class MainGUI : BasicView
             {
                 this.owner = self;
             }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 1:
+                        return false;
+                    case 2:
+                        intValueA++;
+                        return PlayCards();
+                }
+
+                Client.myCards = new UnityScript.Lang.Array();
+                intValueA = 0;
+                return PlayCards();
+            }
+
+            // 選中的手牌成為 Client.myCards，由牌組補牌，再進行下一步
+            private bool PlayCards()
+            {
+                while (intValueA < Client.myHandCards.length)
+                {
+                    if (owner.deside[intValueA] != 0)
+                    {
+                        textValue = MainGUI.GetID(Client.myHandCards[intValueA]);
+                        Client.myCards.Push(textValue);
+                        owner.deside[intValueA] = 0;
+                        if (owner.handCards.length == 0) owner.handCards = Globals.getHandCards();
+                        Client.myHandCards[intValueA] = owner.handCards.Pop();
+                        owner.cardPos[intValueA] = new UnityEngine.Vector2(980f + intValueA * 1000, owner.cardPos[intValueA].y);
+                        owner.PlaySound("movecards");
+                        return Yield(2, new UnityEngine.WaitForSeconds(0.1f));
+                    }
+
+                    intValueA++;
+                }
+
+                owner.StartCoroutine_Auto(owner.client.nextStep());
+                YieldDefault(1);
+                return false;
+            }
         }
     }
 
