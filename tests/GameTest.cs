@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the program as Program.cs joins it: a fresh server, a fresh scene, and the game's statics as at launch.
+public abstract class GameTest : IDisposable
+{
+	protected GameServer.State server => Program.server.State;
+	protected MainGUI main => GameObject.Find("Main Camera").GetComponent<MainGUI>();
+	protected Globals globals => GameObject.Find("Main Camera").GetComponent<Globals>();
+	protected Client client => GameObject.Find("Main Camera").GetComponent<Client>();
+
+	protected GameTest()
+	{
+		PlayerPrefs.DeleteAll();
+		foreach (Type t in typeof(Globals).Assembly.GetTypes().Where(t => t.Namespace == null && t != typeof(Program) && !t.IsGenericTypeDefinition))
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		Program.Start(0);
+	}
+
+	public void Dispose() { Program.server.Stop(); Engine.Reset(); }
+
+	// the splash, then the screen that follows the device's auto-login (or the Register/Login buttons)
+	protected string Launch(string account = null)
+	{
+		if (account != null) server.Devices[SystemInfo.deviceUniqueIdentifier] = account;
+		Engine.RunUntilIdle();
+		return Wait(9);
+	}
+
+	// logged in as the seeded `tester` (today's award already taken), at the main menu once the news page is closed
+	protected string LaunchAtMenu()
+	{
+		server.ByName("tester").LastAward = server.Now();
+		Launch("tester");
+		return Send("HandleMessage", "/close");
+	}
+
+	protected string Idle() { Engine.RunUntilIdle(); return Engine.Screen(); }
+	protected string Click(string name) { Assert.True(Engine.Click(name), "no button " + name + " on:\n" + Engine.Screen()); return Idle(); }
+	protected string Click(int n) { Assert.True(Engine.Click(n), "no button " + n + " on:\n" + Engine.Screen()); return Idle(); }
+	protected string Type(int field, string text) { Engine.Type(field, text); Engine.Frame(); return Idle(); }
+	protected string Wait(float seconds) { Engine.Wait(seconds); return Idle(); }
+	protected string Back() { Engine.Back(); return Idle(); }
+	protected string Send(string method, string text) { Assert.True(Engine.Send(method, text)); return Idle(); }
+}
