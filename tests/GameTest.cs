@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,12 +16,22 @@ public abstract class GameTest : IDisposable
 	protected Globals globals => GameObject.Find("Main Camera").GetComponent<Globals>();
 	protected Client client => GameObject.Find("Main Camera").GetComponent<Client>();
 
+	static Dictionary<FieldInfo, object> launch;
+
 	protected GameTest()
 	{
 		PlayerPrefs.DeleteAll();
-		foreach (Type t in typeof(Globals).Assembly.GetTypes().Where(t => t.Namespace == null && t != typeof(Program) && !t.IsGenericTypeDefinition))
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		if (launch == null)
+			launch = typeof(Globals).Assembly.GetTypes().Where(t => t.Namespace == null && t != typeof(Program) && !t.IsGenericTypeDefinition)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsLiteral && !f.IsInitOnly)
+				.ToDictionary(f => f, f => Copy(f.GetValue(null)));
+		foreach (KeyValuePair<FieldInfo, object> f in launch) f.Key.SetValue(null, Copy(f.Value));
 		Program.Start(0);
+	}
+
+	static object Copy(object v)
+	{
+		return v is Array ? ((Array)v).Clone() : v is Hashtable ? new Hashtable((Hashtable)v) : v is IList && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), v) : v;
 	}
 
 	public void Dispose() { Program.server.Stop(); Engine.Reset(); }

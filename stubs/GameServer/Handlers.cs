@@ -394,7 +394,7 @@ namespace GameServer
 					Func<Account, JsonNode> row = x => new JsonObject { ["Rank"] = order.IndexOf(x) + 1, ["NickName"] = x.NickName, [rankFields[t - 1]] = v(x) };
 					return new JsonObject { ["UserRank"] = row(a), ["Ranks"] = new JsonArray(order.Take(10).Select(row).ToArray()) };
 				}
-				case "getUserAchievement": return new JsonObject { ["UserAchievement"] = Achievements(a) };
+				case "getUserAchievement": return new JsonObject { ["UserAchievement"] = new JsonArray(L("AchievementList").Select(r => (JsonNode)new JsonObject { ["AchievementID"] = I(r, "AchievementID"), ["Percentage"] = a.Achievements.TryGetValue(I(r, "AchievementID"), out double p) ? p : 0 }).ToArray()) };
 				case "addAchievementPer":
 					AddAchievement(a, N(f, "AchievementID"), double.Parse("0" + S(f, "addPercentage"), CultureInfo.InvariantCulture));
 					return Ok();

@@ -102,7 +102,7 @@ namespace UnityEngine
 			bool more;
 			try { more = co.routine.MoveNext(); } catch (Exception e) { Report(e); more = false; }
 			co.lastFrame = frameCount;
-			if (!more || !co.owner) { co.done = true; coroutines.Remove(co); return; }
+			if (!more || !co.owner) { co.done = true; coroutines.Remove(co); foreach (var p in coroutines.Where(c => c.waitFor == co).ToList()) Step(p); return; }
 			co.waitFor = co.routine.Current;
 			if (co.waitFor is WaitForSeconds w) co.until = time + w.seconds;
 		}
@@ -160,7 +160,7 @@ namespace UnityEngine
 			{
 				if (inv.at > time + 1e-6 || !invokes.Contains(inv)) continue;
 				if (inv.rate < 0) invokes.Remove(inv); else inv.at += Math.Max(inv.rate, 1e-3);
-				if (inv.owner) Call(inv.owner, inv.method, null, false);
+				if (inv.owner) Call(inv.owner, inv.method, null);
 			}
 			foreach (var co in coroutines.ToArray())
 			{
@@ -181,7 +181,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static int RunUntilIdle(int maxFrames = 3000)
+		// idle: 5 frames with no web request; with timers, also none with a coroutine waiting (tests use that to skip animations)
+		public static int RunUntilIdle(int maxFrames = 3000, bool timers = true)
 		{
 			int quiet = 0, n = 0;
 			while (n < maxFrames && quiet < 5 && !QuitRequested)
@@ -189,7 +190,7 @@ namespace UnityEngine
 				int before = wwwCreated;
 				Frame();
 				n++;
-				bool busy = wwwCreated != before || coroutines.Any(c => c.Waiting || c.waitFor is WaitForSeconds);
+				bool busy = wwwCreated != before || timers && coroutines.Any(c => c.Waiting || c.waitFor is WaitForSeconds);
 				quiet = busy ? 0 : quiet + 1;
 			}
 			return n;
@@ -266,7 +267,7 @@ namespace UnityEngine
 		public static void RunConsole(TextReader input, TextWriter output)
 		{
 			Output = output;
-			RunUntilIdle();
+			RunUntilIdle(3000, false);
 			output.Write(Screen());
 			string line;
 			while (!QuitRequested && (line = input.ReadLine()) != null)
@@ -289,7 +290,7 @@ namespace UnityEngine
 				}
 				if (QuitRequested) break;
 				if (err != null) { output.WriteLine(err); continue; }
-				RunUntilIdle();
+				RunUntilIdle(3000, false);
 				output.WriteLine("----");
 				output.Write(Screen());
 			}

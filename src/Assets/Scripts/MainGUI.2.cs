@@ -81,7 +81,7 @@ public partial class MainGUI : BasicView
         GUI.EndGroup();
 
         if (selectedCard >= cardList.Count) selectedCard = cardList.Count - 1;
-        drawCard(23, 213, cardList[selectedCard], true);
+        if (selectedCard >= 0) drawCard(23, 213, cardList[selectedCard], true);
 
 		if (this.currentDeck == 0 && Spinner(678, 16, DECK_SORT_TYPE_STR)) { this.deckSetting(currentDeck); }
 

@@ -8,7 +8,6 @@ public partial class Globals : MonoBehaviour
 		yield return StartCoroutine(doHttpRequest("getVersion",null));
 		
 		if (requestResult) {
-			all_versions = jsonObj1;
 			loadingDescription += "確認版本...\n";
 			bool IsPending = false;
 			float Timeout = UnityScript.Lang.UnityBuiltins.parseFloat(string.Empty+jsonObj1["AppVersion"]);
@@ -26,6 +25,7 @@ public partial class Globals : MonoBehaviour
 				requestResultDesc = "程式有新版本, 請更新後再開啟遊戲。";
 				yield break;
 			}
+			all_versions = jsonObj1;
 			
 			if (PrimaryText != EncryptedPlayerPrefs.GetString("Monster")) {
 				Caching.CleanCache();

@@ -21,6 +21,8 @@ public partial class Globals : MonoBehaviour {
 		requestWForm.AddField("SummonID", string.Empty+SummonID);
 		yield return StartCoroutine(doHttpRequest("doSummon", requestWForm));
 		if (requestResult) {
+			user_token = System.Convert.ToInt32(jsonObj1["Token"]);
+			user_SummonPoint = System.Convert.ToInt32(jsonObj1["SummonPoint"]);
 			handleRecieveCard();
 			handleAchieveNotice();
 			MainGUI.summonState = 1;

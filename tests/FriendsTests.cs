@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J29-J33 friends, J40 practice vs AI; the friend rules (full list, search status, cheer once a day)
+public class FriendsTests : GameTest
+{
+	string Friends() { LaunchAtMenu(); Click("UI_mainmenu_btn_menu"); return Click("menu_btn_7"); }
+
+	// frames until the screen shows text (banners last 1 s, so Idle() runs past them)
+	string ClickUntil(string button, string text)
+	{
+		Assert.True(Engine.Click(button), "no button " + button + " on:\n" + Engine.Screen());
+		for (int i = 0; i < 300 && !Engine.Screen().Contains(text); i++) Engine.Frame();
+		return Engine.Screen();
+	}
+
+	void Quota(int lv, int quota) { server.L("LVTable").First(r => (int)r["LV"] == lv)["FriendQuota"] = quota; }
+
+	[Fact]
+	public void J29_CheerAFriend()
+	{
+		Assert.Contains("好友甲", Friends());
+		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_Excitation", "召喚點數增加"));
+		Assert.Equal(310, server.ByName("tester").SummonPoint);
+		Assert.Equal(1001, server.ByName("friend01").Cheers.Last().From);
+	}
+
+	[Fact]
+	public void J29_FriendsNeedLevel4()
+	{
+		server.ByName("tester").EXP = 0;
+		LaunchAtMenu();
+		Click("UI_mainmenu_btn_menu");
+		Assert.Contains("人物等級需達4級", Click("menu_btn_7"));
+		Assert.NotEqual(MenuState.Friends, main.currentState);
+	}
+
+	[Fact]
+	public void J30_DetailAndDelete()
+	{
+		Friends();
+		string s = Click("Char_s_6");
+		Assert.Contains("詳細資訊", s);
+		Assert.Contains("LV10    好友甲", s);
+		Assert.Contains("好友   0/16", Click("UI_friend_del"));
+		Assert.Empty(server.ByName("tester").Friends);
+		Assert.Empty(server.ByName("friend01").Friends);
+	}
+
+	[Fact]
+	public void J31_ReceiveCheerGifts()
+	{
+		server.ByName("tester").Cheers.Add(new GameServer.Cheer { From = 1003, Time = "2020-01-01 00:00:00" });
+		Friends();
+		Assert.Contains("從好友甲獲得激勵", Click("UI_friends_tab_gift"));
+		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_accept", "召喚點數增加"));
+		Assert.Contains("從好友乙獲得激勵", Idle());
+		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_agree2", "召喚點數增加"));
+		Assert.DoesNotContain("獲得激勵", Idle());
+		Assert.Equal(320, server.ByName("tester").SummonPoint);
+	}
+
+	[Fact]
+	public void J32_AcceptAndRefuseRequests()
+	{
+		server.ByName("tester").Invites.Add(1004);
+		Friends();
+		Assert.Contains("LV14   好友乙", Click("UI_friends_tab_message"));
+		Assert.Contains("LV8   路人丙", Click("UI_friend_agree"));
+		Assert.Contains("目前沒有來自其他俠士的交友申請。", Click("UI_friend_Refuse"));
+		Assert.Equal(new[] { 1002, 1003 }, server.ByName("tester").Friends);
+		Assert.Empty(server.ByName("tester").Invites);
+	}
+
+	[Fact]
+	public void J33_SearchAndInvite()
+	{
+		Friends();
+		Click("UI_friends_tab_search");
+		Assert.DoesNotContain("UI_info_ok", Click("UI_friend_search"));
+		Type(1, "無人");
+		Assert.Contains("查無此俠士。", Click("UI_friend_search"));
+		Click("UI_info_ok");
+		Type(1, "路人");
+		Assert.Contains("好友人數 0/14", Click("UI_friend_search"));
+		Assert.Contains("已經送出邀請", ClickUntil("UI_friend_invite", "已經送出邀請"));
+		Assert.Contains(1001, server.ByName("friend03").Invites);
+		Assert.Contains("目前無相近等級玩家", Click("UI_friend_search2"));
+	}
+
+	[Theory]
+	[InlineData(12, 1, "好友人數已滿，無法新增好友。")]
+	[InlineData(14, 0, "對方好友人數已滿，無法新增好友。")]
+	public void FriendRule_AgreeWhenAListIsFull(int lv, int quota, string msg)
+	{
+		Quota(lv, quota);
+		Friends();
+		Click("UI_friends_tab_message");
+		Assert.Contains(msg, Click("UI_friend_agree").Split('\n'));
+		Assert.Equal(new[] { 1003 }, server.ByName("tester").Invites);
+		Assert.Single(server.ByName("tester").Friends);
+	}
+
+	[Fact]
+	public void FriendRule_InviteWhenFull()
+	{
+		Quota(12, 1);
+		Friends();
+		Click("UI_friends_tab_search");
+		Type(1, "路人");
+		Click("UI_friend_search");
+		Assert.Contains("好友人數已滿，無法新增好友。", Click("UI_friend_invite").Split('\n'));
+		Assert.Empty(server.ByName("friend03").Invites);
+	}
+
+	[Theory]
+	[InlineData("好友甲", "已是好友")]
+	[InlineData("好友乙", "對方已邀請自己")]
+	[InlineData("路人丙", "已送邀請給對方")]
+	public void FriendRule_SearchStatus(string nick, string msg)
+	{
+		server.ByName("friend03").Invites.Add(1001);
+		Friends();
+		Click("UI_friends_tab_search");
+		Type(1, nick);
+		string s = Click("UI_friend_search");
+		Assert.Contains(msg, s.Split('\n'));
+		Assert.DoesNotContain("UI_friend_invite", s);
+	}
+
+	[Fact]
+	public void FriendRule_CheerOnceADay()
+	{
+		Friends();
+		Click("UI_friend_Excitation");
+		Assert.DoesNotContain("UI_friend_Excitation", Click("Char_s_6"));
+		Assert.DoesNotContain("UI_friend_Excitation", Click("btn_back2"));
+		server.Clock = () => DateTime.Now.AddDays(1);
+		Click("UI_friends_tab_gift");
+		Assert.Contains("UI_friend_Excitation", Click("UI_friends_tab_member"));
+	}
+
+	[Fact]
+	public void J40_PracticeVsAI()
+	{
+		LaunchAtMenu();
+		main.currentState = MenuState.Prepare;
+		Assert.Contains("正在連線...", Idle());
+		Click("ui_singleplayer");
+		Assert.Equal(MenuState.Fighting, main.currentState);
+		Assert.True(Client.isAI);
+		for (int i = 0; i < 60 && main.currentState == MenuState.Fighting; i++) Wait(10);
+		Assert.Equal(MenuState.Reward, main.currentState);
+		Assert.Contains("UI_fight_report", Engine.Screen());
+	}
+}
