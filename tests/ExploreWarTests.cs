@@ -4,10 +4,9 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
+// J14-J18 explore and war fights, the war list, detail and award; the fight arithmetic and its end
 public class ExploreWarTests : GameTest
 {
-	Account tester => server.ByName("tester");
-
 	// the active monster made strong (wins in one hit, takes no damage) or weak (dies in one hit)
 	void Monster(int p) { Mon m = tester.Monsters.First(x => x.Active == 1); m.HP = m.ATK = m.DEF = p; }
 

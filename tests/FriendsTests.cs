@@ -8,11 +8,11 @@ public class FriendsTests : GameTest
 {
 	string Friends() { LaunchAtMenu(); Click("UI_mainmenu_btn_menu"); return Click("menu_btn_7"); }
 
-	// frames until the screen shows text (banners last 1 s, so Idle() runs past them)
+	// banners last 1 s, so Idle() runs past them
 	string ClickUntil(string button, string text)
 	{
 		Assert.True(Engine.Click(button), "no button " + button + " on:\n" + Engine.Screen());
-		for (int i = 0; i < 300 && !Engine.Screen().Contains(text); i++) Engine.Frame();
+		Seen(text, 300);
 		return Engine.Screen();
 	}
 
@@ -23,14 +23,14 @@ public class FriendsTests : GameTest
 	{
 		Assert.Contains("好友甲", Friends());
 		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_Excitation", "召喚點數增加"));
-		Assert.Equal(310, server.ByName("tester").SummonPoint);
+		Assert.Equal(310, tester.SummonPoint);
 		Assert.Equal(1001, server.ByName("friend01").Cheers.Last().From);
 	}
 
 	[Fact]
 	public void J29_FriendsNeedLevel4()
 	{
-		server.ByName("tester").EXP = 0;
+		tester.EXP = 0;
 		LaunchAtMenu();
 		Click("UI_mainmenu_btn_menu");
 		Assert.Contains("人物等級需達4級", Click("menu_btn_7"));
@@ -45,33 +45,33 @@ public class FriendsTests : GameTest
 		Assert.Contains("詳細資訊", s);
 		Assert.Contains("LV10    好友甲", s);
 		Assert.Contains("好友   0/16", Click("UI_friend_del"));
-		Assert.Empty(server.ByName("tester").Friends);
+		Assert.Empty(tester.Friends);
 		Assert.Empty(server.ByName("friend01").Friends);
 	}
 
 	[Fact]
 	public void J31_ReceiveCheerGifts()
 	{
-		server.ByName("tester").Cheers.Add(new GameServer.Cheer { From = 1003, Time = "2020-01-01 00:00:00" });
+		tester.Cheers.Add(new GameServer.Cheer { From = 1003, Time = "2020-01-01 00:00:00" });
 		Friends();
 		Assert.Contains("從好友甲獲得激勵", Click("UI_friends_tab_gift"));
 		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_accept", "召喚點數增加"));
 		Assert.Contains("從好友乙獲得激勵", Idle());
 		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_agree2", "召喚點數增加"));
 		Assert.DoesNotContain("獲得激勵", Idle());
-		Assert.Equal(320, server.ByName("tester").SummonPoint);
+		Assert.Equal(320, tester.SummonPoint);
 	}
 
 	[Fact]
 	public void J32_AcceptAndRefuseRequests()
 	{
-		server.ByName("tester").Invites.Add(1004);
+		tester.Invites.Add(1004);
 		Friends();
 		Assert.Contains("LV14   好友乙", Click("UI_friends_tab_message"));
 		Assert.Contains("LV8   路人丙", Click("UI_friend_agree"));
 		Assert.Contains("目前沒有來自其他俠士的交友申請。", Click("UI_friend_Refuse"));
-		Assert.Equal(new[] { 1002, 1003 }, server.ByName("tester").Friends);
-		Assert.Empty(server.ByName("tester").Invites);
+		Assert.Equal(new[] { 1002, 1003 }, tester.Friends);
+		Assert.Empty(tester.Invites);
 	}
 
 	[Fact]
@@ -99,8 +99,8 @@ public class FriendsTests : GameTest
 		Friends();
 		Click("UI_friends_tab_message");
 		Assert.Contains(msg, Click("UI_friend_agree").Split('\n'));
-		Assert.Equal(new[] { 1003 }, server.ByName("tester").Invites);
-		Assert.Single(server.ByName("tester").Friends);
+		Assert.Equal(new[] { 1003 }, tester.Invites);
+		Assert.Single(tester.Friends);
 	}
 
 	[Fact]

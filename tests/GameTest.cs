@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable
 	protected MainGUI main => GameObject.Find("Main Camera").GetComponent<MainGUI>();
 	protected Globals globals => GameObject.Find("Main Camera").GetComponent<Globals>();
 	protected Client client => GameObject.Find("Main Camera").GetComponent<Client>();
+	protected GameServer.Account tester => server.ByName("tester");
 
 	static Dictionary<FieldInfo, object> launch;
 
@@ -50,6 +51,16 @@ public abstract class GameTest : IDisposable
 		server.ByName("tester").LastAward = server.Now();
 		Launch("tester");
 		return Send("HandleMessage", "/close");
+	}
+
+	// a main-menu wheel item: the first tap turns the wheel to it, the second opens it
+	protected string Open(string item) { LaunchAtMenu(); Click(item); Wait(2); return Click(item); }
+
+	// frames one by one (Idle would run through a timed banner) until the screen shows the text
+	protected bool Seen(string text, int frames)
+	{
+		for (int i = 0; i < frames; i++) { Engine.Frame(); if (Engine.Screen().Contains(text)) return true; }
+		return false;
 	}
 
 	protected string Idle() { Engine.RunUntilIdle(); return Engine.Screen(); }

@@ -7,8 +7,6 @@ using Xunit;
 // J10-J13, J37-J39, J41, J43: the login award, the menus, stamina, web pages, settings, push and the tutorial
 public class MenuTests : GameTest
 {
-	GameServer.Account tester => server.ByName("tester");
-
 	// the server's clock `min` minutes behind this machine's, tester's stamina `ap` since its "now"
 	void ServerBehind(int min, int ap)
 	{

@@ -36,7 +36,7 @@ public class StartTests : GameTest, System.IDisposable
 		string screen = Wait(9);
 		Assert.True(GameObject.Find("Main Camera").GetComponent<AssetBundleLoader>().done);
 		Assert.True(Globals.all_card_info.ContainsKey("M-011"));
-		Assert.Equal(server.ByName("tester").CheckKey, Globals.CheckKey);
+		Assert.Equal(tester.CheckKey, Globals.CheckKey);
 		Assert.Contains("每日登入獎勵", screen);
 		Assert.Contains("news.jsp?UserID=1001", screen);
 	}
@@ -121,13 +121,13 @@ public class StartTests : GameTest, System.IDisposable
 	public void J07_RepeatLoginRelogs()
 	{
 		SubMenu("menu_btn_10");
-		server.ByName("tester").CheckKey = "otherdevice";
+		tester.CheckKey = "otherdevice";
 		Type(1, "me@mail.com");
 		Assert.Contains("帳號重覆登入，系統將幫您重新登入。", Click("btn_ok"));
-		Assert.Equal("", server.ByName("tester").Email);
+		Assert.Equal("", tester.Email);
 		string screen = Click("UI_info_ok");
-		Assert.NotEqual("otherdevice", server.ByName("tester").CheckKey);
-		Assert.Equal(server.ByName("tester").CheckKey, Globals.CheckKey);
+		Assert.NotEqual("otherdevice", tester.CheckKey);
+		Assert.Equal(tester.CheckKey, Globals.CheckKey);
 		Assert.Contains("UI_mainmenu_explore", screen);
 	}
 
@@ -138,7 +138,7 @@ public class StartTests : GameTest, System.IDisposable
 		Assert.Contains("您的Email帳號", screen);
 		Type(1, "me@mail.com");
 		Assert.Contains("恭喜您,帳號綁定成功!", Click("btn_ok"));
-		Assert.Equal("me@mail.com", server.ByName("tester").Email);
+		Assert.Equal("me@mail.com", tester.Email);
 		Assert.DoesNotContain("menu_btn_10", Click("btn_ok"));
 	}
 

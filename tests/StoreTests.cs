@@ -7,17 +7,6 @@ using Xunit;
 // J25-J28 stores and summon, J34-J36 gift box, achievements, rank board; the price, point and cap checks they rest on
 public class StoreTests : GameTest
 {
-	GameServer.Account tester => server.ByName("tester");
-
-	string Open(string item) { LaunchAtMenu(); Click(item); Wait(2); return Click(item); }
-
-	// frames one by one (Idle would run through a timed banner) until the screen shows the text
-	bool Seen(string text, int frames)
-	{
-		for (int i = 0; i < frames; i++) { Engine.Frame(); if (Engine.Screen().Contains(text)) return true; }
-		return false;
-	}
-
 	[Fact]
 	public void J25_ItemStore()
 	{

@@ -7,10 +7,6 @@ using Xunit;
 // J19-J24 Tower (sort, active monster, fusion, sale), deck, equipment; the limits and prices they rest on
 public class TowerDeckTests : GameTest
 {
-	GameServer.Account tester => server.ByName("tester");
-
-	string Open(string item) { LaunchAtMenu(); Click(item); Wait(2); return Click(item); }
-
 	static List<object> Cards(int inHand, int outOfHand) => Enumerable.Range(0, inHand + outOfHand).Select(i => (object)new Hashtable { ["HandCard"] = i < inHand ? 1 : 0 }).ToList();
 
 	// fusion tab (UI_monster_b0/b1), base slot, pick, material slot, pick

@@ -20,10 +20,9 @@ namespace UnityEngine
 		public bool loop;
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
-		public AudioClip lastOneShot;
 		public void Play() => isPlaying = clip != null;
 		public void Stop() => isPlaying = false;
-		public void PlayOneShot(AudioClip c, float volumeScale) => lastOneShot = c;
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public class AnimationState : TrackedReference
@@ -35,15 +34,13 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string lastPlayed;
-		public List<string> queued = new List<string>();
 		public AnimationState this[string clip]
 		{
 			get { if (!states.TryGetValue(clip, out var s)) states[clip] = s = new AnimationState { name = clip }; return s; }
 		}
-		public bool Play(string clip) { lastPlayed = clip; queued.Clear(); return true; }
+		public bool Play(string clip) { lastPlayed = clip; return true; }
 		public void CrossFade(string clip) => Play(clip);
-		public void CrossFadeQueued(string clip) => queued.Add(clip);
-		public bool IsPlaying(string clip) => lastPlayed == clip;
+		public void CrossFadeQueued(string clip) { }
 	}
 
 	public class Material : Object

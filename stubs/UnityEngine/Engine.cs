@@ -25,13 +25,12 @@ namespace UnityEngine
 		public static TextWriter Log = Environment.GetEnvironmentVariable("SWD_LOG") == "1" ? Console.Error : TextWriter.Null;
 		public static TextWriter Output = Console.Out;
 		public static bool QuitRequested;
-		public static List<Exception> Errors = new List<Exception>();
 
 		public static void Reset()
 		{
 			foreach (var go in objects.ToArray()) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
-			time = levelStart = 0; frameCount = 0; pendingLevel = null; QuitRequested = false; Errors.Clear();
+			time = levelStart = 0; frameCount = 0; pendingLevel = null; QuitRequested = false;
 			GUI.typed.Clear(); GUI.setValues.Clear(); GUI.rec = last = new GuiFrame(); GUI.depth = 0;
 			Input.down = Input.up = Input.held = Input.escapeUp = false;
 		}
@@ -63,11 +62,10 @@ namespace UnityEngine
 		internal static void Report(Exception e)
 		{
 			if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
-			Errors.Add(e);
 			Log.WriteLine("EXCEPTION: " + e);
 		}
 
-		internal static bool Call(Component c, string method, object arg, bool asCoroutine = true)
+		internal static bool Call(Component c, string method, object arg)
 		{
 			if (!(c is MonoBehaviour mb)) return false;
 			var m = Find(c.GetType(), method, arg == null ? 0 : 1);
@@ -76,7 +74,7 @@ namespace UnityEngine
 			{
 				var ps = m.GetParameters();
 				var r = m.Invoke(c, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
-				if (asCoroutine && r is IEnumerator e) StartCoroutine(mb, e);
+				if (r is IEnumerator e) StartCoroutine(mb, e);
 			}
 			catch (Exception e) { Report(e); }
 			return true;
