@@ -385,12 +385,13 @@ public partial class Globals : MonoBehaviour
             tokenAdded = 2;
     }
 
-    virtual public void askPush(int uid, string msg)
+    virtual public System.Collections.IEnumerator askPush(int uid, string msg)
     {
         UnityEngine.WWWForm form = new UnityEngine.WWWForm();
         form.AddField("pushType", 0);
         form.AddField("UserID", String.Empty + (uid));
         form.AddField("PushMessage", String.Empty + (msg));
+        yield return StartCoroutine_Auto(doHttpRequest("askPush", form));
         if (requestResult)
             resSucc = true;
         else

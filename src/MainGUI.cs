@@ -616,6 +616,7 @@ public partial class MainGUI : BasicView
 		{
 			this.showWait = true;
 			yield return StartCoroutine(this.globals.inviteFriend(fuid));
+			this.showWait = false;
 			if (this.searchTypeLV)
 			{
 				this.StartCoroutine(this.refreshSearch(Globals.user_LV));
@@ -624,7 +625,6 @@ public partial class MainGUI : BasicView
 			{
 				this.searchNo = 0;
 			}
-			this.showWait = false;
 			if (Globals.resSucc)
 			{
 				this.errStr = "已經送出邀請";

@@ -90,6 +90,17 @@ public class FriendsTests : GameTest
 		Assert.Contains("目前無相近等級玩家", Click("UI_friend_search2"));
 	}
 
+	[Fact]
+	public void J33_InviteFromTheLevelSearchRefreshesIt()
+	{
+		Friends();
+		Click("UI_friends_tab_search");
+		Assert.Contains("路人丙", Click("UI_friend_search2"));
+		Assert.Contains("已經送出邀請", ClickUntil("UI_friend_invite", "已經送出邀請"));
+		Assert.Contains("目前無相近等級玩家", Idle());
+		Assert.Contains(1001, server.ByName("friend03").Invites);
+	}
+
 	[Theory]
 	[InlineData(12, 1, "好友人數已滿，無法新增好友。")]
 	[InlineData(14, 0, "對方好友人數已滿，無法新增好友。")]
@@ -154,5 +165,15 @@ public class FriendsTests : GameTest
 		for (int i = 0; i < 60 && main.currentState == MenuState.Fighting; i++) Wait(10);
 		Assert.Equal(MenuState.Reward, main.currentState);
 		Assert.Contains("UI_fight_report", Engine.Screen());
+	}
+
+	[Fact]
+	public void J40_FightServerAnswersPlayersNotInItsTable()
+	{
+		NetworkPlayer player = new NetworkPlayer();
+		client.svrEndgame(player);
+		client.svrLogin(player, Vector3.zero, "測試俠士");
+		client.svrOpponent(player, 0, "已登出");
+		client.svrEndgame(player);
 	}
 }

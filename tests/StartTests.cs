@@ -41,6 +41,17 @@ public class StartTests : GameTest, System.IDisposable
 		Assert.Contains("news.jsp?UserID=1001", screen);
 	}
 
+	[Fact]
+	public void J01_DataThatFailedToDownloadIsFetchedAtTheNextStart()
+	{
+		server.Data.Remove("CardList");
+		Launch();
+		Assert.False(Globals.all_card_info.ContainsKey("O-001"));
+		Program.Start(0);
+		Launch();
+		Assert.True(Globals.all_card_info.ContainsKey("O-001"));
+	}
+
 	[Theory]
 	[InlineData("update", "程式有新版本, 請更新後再開啟遊戲。", "UI_info_ok", "store.example")]
 	[InlineData("shutdown", "今日停機維護", "_facebook", "fanpage.example")]
@@ -55,6 +66,7 @@ public class StartTests : GameTest, System.IDisposable
 		Assert.Contains(text, screen);
 		Assert.Contains(kind == "shutdown" ? "系統維護公告" : kind == "asset" ? "最新消息請前往官方粉絲團" : "", screen);
 		Assert.DoesNotContain("btn_login", screen);
+		if (kind == "asset") Assert.False(GameObject.Find("Main Camera").GetComponent<AssetBundleLoader>().done);
 		StringWriter output = new StringWriter();
 		Engine.Output = output;
 		Engine.Click(button);
@@ -187,6 +199,21 @@ public class StartTests : GameTest, System.IDisposable
 		Assert.Contains("00-logo_telsalia", Click("Back"));
 		Globals.isDebug = true;
 		Assert.Contains("skip help", Launch());
+	}
+
+	[Fact]
+	public void J44_ViewerCameraKeepsItsTiltAndReadsGyroInAnyLocale()
+	{
+		Program.Start(1);
+		Transform camera = GameObject.Find("Main Camera").transform;
+		camera.rotation = Quaternion.Euler(-30, 0, 0);
+		Idle();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Send("gyroRotate", "0.1,0"); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(330, camera.rotation.eulerAngles.x, 1);
+		Assert.Equal(0.1f * 0.8f * 80 / 30, camera.rotation.eulerAngles.y, 2);
 	}
 
 	[Theory]

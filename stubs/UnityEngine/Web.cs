@@ -48,6 +48,7 @@ namespace UnityEngine
 			if (w.error == null) w.assetBundle = new AssetBundle(Path.GetFileName(url));
 			return w;
 		}
+		public void Dispose() { }
 	}
 
 	public class AssetBundle : Object

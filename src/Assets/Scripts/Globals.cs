@@ -467,6 +467,7 @@ public partial class Globals : MonoBehaviour {
 		yield return www;
 		isDoing = false;
 		object reply = (www.error == null) ? MiniJSON.jsonDecode(www.text) : null;
+		www.Dispose();
 		jsonObj1 = reply as Hashtable;
 		jsonObj2 = reply as IList;
 		requestResult = jsonObj2 != null || jsonObj1 != null && !(jsonObj1["Error"] is string) && !(jsonObj1["Shutdown"] is string);
@@ -614,7 +615,7 @@ public partial class Globals : MonoBehaviour {
     
     public virtual IEnumerator checkUser(String nickName)
     {
-        yield return StartCoroutine(doHttpRequest("checkUser?nickname=" + nickName, null));
+        yield return StartCoroutine(doHttpRequest("checkUser?nickname=" + Uri.EscapeDataString(nickName), null));
         if (requestResult) oppInfo[nickName] = string.Empty + jsonObj1["LV"];
     }
 	

@@ -256,7 +256,7 @@ public partial class MainGUI : BasicView
 					CustomBorderLabel(new Rect(100,30+count,400,40),Globals.specialMapInfo["StageRootName"] as string, GUI.skin.label,
 					                  stageColor, Color.black, 2);
 					
-					CustomBorderLabel(new Rect(604,30+count,400,40),(""+timeLeft).Substring(0,8), GUI.skin.label,
+					CustomBorderLabel(new Rect(604,30+count,400,40),((int)timeLeft.TotalHours).ToString("00")+timeLeft.ToString(@"\:mm\:ss"), GUI.skin.label,
 					                  stageColor, Color.black, 2);
 					
 					count += 90;

@@ -39,7 +39,7 @@ public class CameraController : MonoBehaviour
 	public virtual void Start ()
 	{
 		Vector3 rotation = transform.rotation.eulerAngles ;
-		angleV = - rotation.x ;
+		angleV = - ( rotation.x > 180 ? rotation.x - 360 : rotation.x ) ;
 		angleH = rotation.y ;
 	}
 	
@@ -87,8 +87,8 @@ public class CameraController : MonoBehaviour
 		string[] gyroResults = gyroMsg.Split (new char[] {
 			","[0]
 		}) ;
-		float newRx = float.Parse ( gyroResults[0] ) ;
-		float newRy = float.Parse ( gyroResults[1] ) ;
+		float newRx = float.Parse ( gyroResults[0], System.Globalization.CultureInfo.InvariantCulture ) ;
+		float newRy = float.Parse ( gyroResults[1], System.Globalization.CultureInfo.InvariantCulture ) ;
 		rx_tmp = newRx*gyroSmoothValue + rx_tmp*(1-gyroSmoothValue) ;
 		ry_tmp = newRy*gyroSmoothValue + ry_tmp*(1-gyroSmoothValue) ;
 		angleH += rx_tmp * aimingSpeed * Time.deltaTime ;

@@ -317,7 +317,7 @@ public partial class MainGUI : BasicView
 						PlayMusic("default", true);
 						Globals.mcards.Remove(rightSynthObj);
 						Globals.user_gold = RuntimeServices.UnboxInt32(Globals.synthOBJ["Gold"]);
-						towerSelect = leftCard;
+						towerSelect = leftCard = Globals.mcards.IndexOf(leftSynthObj);
 						synthMode = 0;
 						Globals.synthPrice = -2;
 						if (RuntimeServices.EqualityOperator(leftSynthObj["LV"], UnityBuiltins.parseInt(string.Empty + resultInfo["Star"]) * 10 + 20))

@@ -30,38 +30,38 @@ public partial class Globals : MonoBehaviour
 			if (PrimaryText != EncryptedPlayerPrefs.GetString("Monster")) {
 				Caching.CleanCache();
 				yield return StartCoroutine(getAllMonster());
-				EncryptedPlayerPrefs.SetString("Monster", PrimaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("Monster", PrimaryText);
 				IsPending = true;
 			}
 			
 			if (SecondaryText != EncryptedPlayerPrefs.GetString("Card")) {
 				loadingDescription += "更新卡片資料...";
 				yield return StartCoroutine(getAllCard());
-				EncryptedPlayerPrefs.SetString("Card", SecondaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("Card", SecondaryText);
 				IsPending = true;
 				loadingDescription += "完成\n";
 			}
 			
 			if (QuaternaryText != EncryptedPlayerPrefs.GetString("Equipment")) {
 				yield return StartCoroutine(Sys_getAllEquipment());
-				EncryptedPlayerPrefs.SetString("Equipment", QuaternaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("Equipment", QuaternaryText);
 				IsPending = true;
 			}
 			
 			if (TertiaryText != EncryptedPlayerPrefs.GetString("Achievement")) {
 				yield return StartCoroutine(getAllAchievement());
-				EncryptedPlayerPrefs.SetString("Achievement", TertiaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("Achievement", TertiaryText);
 				IsPending = true;
 			}
 			
 			if (QuinaryText != EncryptedPlayerPrefs.GetString("LVTable")) {
 				yield return StartCoroutine(getLevelTable());
-				EncryptedPlayerPrefs.SetString("LVTable", QuinaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("LVTable", QuinaryText);
 			}
 			
 			if (exploreMapAry == null || SenaryText != EncryptedPlayerPrefs.GetString("ExploreMap")) {
 				yield return StartCoroutine(getExploreMap());
-				EncryptedPlayerPrefs.SetString("ExploreMap", SenaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("ExploreMap", SenaryText);
 				IsPending = true;
 			}
 			

@@ -563,7 +563,7 @@ public class BasicView : MonoBehaviour {
 				audio.clip = (AudioClip)object_sound;
                 audio.Play();
 		}
-		if (audio.clip.name == name && !audio.isPlaying)
+		if (audio.clip != null && audio.clip.name == name && !audio.isPlaying)
 		{
 			audio.Play();
 		}
@@ -945,7 +945,7 @@ public class BasicView : MonoBehaviour {
 
 	protected virtual void drawNumber3D(Vector3 pos, string number, Texture2D tex) {
 		Vector3 camera_pos = camera.WorldToScreenPoint(pos);
-		Vector2 gui_pos = adjustedScreenPos(camera_pos);
+		Vector2 gui_pos = adjustedScreenPos(new Vector2(camera_pos.x, Screen.height - camera_pos.y));
 		drawText(gui_pos, new Vector2(32, 58), 0, number, tex, 12, 48, TextAlignment.Center);
 	}
 

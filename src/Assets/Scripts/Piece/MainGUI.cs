@@ -129,6 +129,7 @@ public partial class MainGUI : BasicView{
 				if(Button(610,100*j+24,uiTex("UI_friend_accept")))
 				{
 					StartCoroutine(acceptGiftSingle(int.Parse(gift["giveUserid"]+"")));
+					EndScrollView();
 					return;
 				}
 			}
@@ -163,12 +164,14 @@ public partial class MainGUI : BasicView{
 				if(Button(475,100*s+24,uiTex("UI_friend_agree")))
 				{
 					StartCoroutine(acceptApply(int.Parse(srq["UserID"]+""),true));
+					EndScrollView();
 					return;
 				}
 				
 				if(Button(624,100*s+24,uiTex("UI_friend_Refuse")))
 				{
 					StartCoroutine(acceptApply(int.Parse(srq["UserID"]+""),false));
+					EndScrollView();
 					return;
 				}
 			}
@@ -222,7 +225,7 @@ public partial class MainGUI : BasicView{
 						{
 							helper.initHelp(42);
 							StartCoroutine(inviteFriend(int.Parse(srl["UserID"]+"")));
-							if(searchTypeLV)	return;
+							if(searchTypeLV)	{ EndScrollView(); return; }
 						}
 					}
 					else

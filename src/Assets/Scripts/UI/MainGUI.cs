@@ -431,6 +431,7 @@ public partial class MainGUI : BasicView
                     case 1:
                         return false;
                     case 2:
+                        owner.showWait = false;
                         if (owner.searchTypeLV)
                         {
                             owner.StartCoroutine_Auto(owner.refreshSearch(Globals.user_LV));
@@ -439,7 +440,6 @@ public partial class MainGUI : BasicView
                         {
                             owner.searchNo = 0;
                         }
-                        owner.showWait = false;
                         if (Globals.resSucc)
                         {
                             owner.errStr = "已經送出邀請";

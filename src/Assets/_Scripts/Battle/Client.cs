@@ -159,6 +159,10 @@ public partial class Client: MonoBehaviour {
 		oneClient self, opponent;
 		int idxMe = tableFind(player.ipAddress, player.port);
 		int idxYou = tableFind(opp);
+		if (idxYou < 0) {
+			Debug.Log("svrOpponent fail:" + opp);
+			return;
+		}
 		self = theTable[idxMe] as oneClient;
 		opponent = theTable[idxYou] as oneClient;
 		Debug.Log("svrOpponent:" + self.nick + " command:" + command + "  op:" + opp + " " + opponent.nick);
@@ -194,7 +198,7 @@ public partial class Client: MonoBehaviour {
 		oneClient self = null, opponent = null;
 		if (idxMe >= 0)
 			self = theTable[idxMe] as oneClient;
-		if (self.state == 1 || self.state == 3) {
+		if (self != null && (self.state == 1 || self.state == 3)) {
 			if (self.oppoIdx < theTable.length)
 				opponent = theTable[self.oppoIdx] as oneClient;
 			networkView.RPC("clientRecvResult", opponent.player, 2, 1);
@@ -401,7 +405,7 @@ public partial class Client: MonoBehaviour {
 		if (isLogin) {
 			return;
 		}
-		if (Network.peerType != NetworkPeerType.Server) {
+		if (Network.peerType != NetworkPeerType.Client) {
 			ConnectSvr();
 			return;
 		}
@@ -462,7 +466,7 @@ public partial class Client: MonoBehaviour {
 		if (DEBUG_CLIENT) Debug.Log("SendData: " + data);
 		if (isAI)
 			StartCoroutine(AIRecieve(data));
-		else if (Network.peerType == NetworkPeerType.Server)
+		else if (Network.peerType == NetworkPeerType.Client)
 			networkView.RPC("svrTransfer", RPCMode.Server, me, you, data);
 	}
 
@@ -508,7 +512,7 @@ public partial class Client: MonoBehaviour {
 	}
 
 	public virtual void EndGame() {
-		if (Network.peerType == NetworkPeerType.Server)
+		if (Network.peerType == NetworkPeerType.Client)
 			networkView.RPC("svrEndgame", RPCMode.Server, Network.player);
 		gameState = 2;
 		return; 

@@ -237,8 +237,8 @@ public partial class MainGUI : BasicView
 			}
 			this.drawImage(-8, -8, this.uiTex("UI_summon_title"));
 			this.drawImage(286, 31, this.uiTex("UI_summon_info"));
-			this.Label(346, 36, string.Empty + this.globals.user_token, new Color(253f, 250f, 211f));
-			this.Label(678, 36, string.Empty + Globals.user_SummonPoint, new Color(253f, 250f, 211f));
+			this.Label(346, 36, string.Empty + this.globals.user_token, new Color(253 / 255f, 250 / 255f, 211 / 255f));
+			this.Label(678, 36, string.Empty + Globals.user_SummonPoint, new Color(253 / 255f, 250 / 255f, 211 / 255f));
 		}
 	}
 

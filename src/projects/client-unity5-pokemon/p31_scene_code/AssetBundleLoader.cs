@@ -70,7 +70,7 @@ public class AssetBundleLoader : MonoBehaviour
 		yield return StartCoroutine(loadAssetBundle("asset_monster_" + getPlatformName() + "_v4.unity3d", string.Empty + Globals.all_versions["asset_monster"]));
 		monsterBundle = bundle;
 		loaded_num++;
-		done = true;
+		done = !error;
 	}
 
 	public	 UnityEngine.Object loadSound(string name)
@@ -101,6 +101,7 @@ public class AssetBundleLoader : MonoBehaviour
 	public	 IEnumerator loadAssetBundle(string fileName, string version)
 	{
 		bundle = null;
+		if (www != null) www.Dispose();
 		www = WWW.LoadFromCacheOrDownload(bundleServerBase + fileName, UnityScript.Lang.UnityBuiltins.parseInt(version));
 		yield return www;
 		if(!string.IsNullOrEmpty(www.error))
