@@ -5,7 +5,6 @@ using System.Linq;
 using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using P31RestKit;
 using UnityScript.Lang;
 
 public partial class MainGUI : BasicView

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Linq;
-using P31RestKit.MiniJSON;
 
 public partial class MainGUI : BasicView{
 	
