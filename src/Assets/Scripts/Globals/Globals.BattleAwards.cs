@@ -105,10 +105,10 @@ public partial class Globals : MonoBehaviour {
 						return false;
 					case 2:
 						if (Globals.requestResult) {
-							var wtf = Globals.jsonObj1["BattleDetailList"];
-							if (!(wtf is IList))
-								wtf = RuntimeServices.Coerce(wtf, typeof(IList));
-							DetailList = ListX.ToList(wtf as IList);
+							var jsonValue = Globals.jsonObj1["BattleDetailList"];
+							if (!(jsonValue is IList))
+								jsonValue = RuntimeServices.Coerce(jsonValue, typeof(IList));
+							DetailList = ListX.ToList(jsonValue as IList);
 
 							BattleInfo["BattleDetailList"] = DetailList.OrderByDescending<object, object>(Owner.CompareDamage).ToList();
 						}
@@ -247,21 +247,21 @@ public partial class Globals : MonoBehaviour {
 							TodayUsed = RuntimeServices.UnboxInt32(Globals.jsonObj1["TodayUsed"]);
 							if (TodayUsed == 0) {
 								Globals.LoginCount = RuntimeServices.UnboxInt32(Globals.jsonObj1["LoginCount"]);
-								var wtf = Globals.jsonObj1["YearMonth"];
-								if (!(wtf is String))
-									wtf = RuntimeServices.Coerce(wtf, typeof(String));
-								Globals.YearMonth = wtf as String;
-								wtf = Globals.jsonObj1["AwardList"];
-								if (!(wtf is IList))
-									wtf = RuntimeServices.Coerce(wtf, typeof(IList));
-								Globals.AwardList = wtf as IList;
+								var jsonValue = Globals.jsonObj1["YearMonth"];
+								if (!(jsonValue is String))
+									jsonValue = RuntimeServices.Coerce(jsonValue, typeof(String));
+								Globals.YearMonth = jsonValue as String;
+								jsonValue = Globals.jsonObj1["AwardList"];
+								if (!(jsonValue is IList))
+									jsonValue = RuntimeServices.Coerce(jsonValue, typeof(IList));
+								Globals.AwardList = jsonValue as IList;
 								Globals.LoginMonth = UnityBuiltins.parseInt(Globals.YearMonth.Substring(5, 2));
 								Globals.dailyGiftList = new List<int>();
 								for (AwardIndex = 0; AwardIndex < Globals.AwardList.Count; AwardIndex++) {
-									wtf = Globals.AwardList[AwardIndex];
-									if (!(wtf is Hashtable))
-										wtf = RuntimeServices.Coerce(wtf, typeof(Hashtable));
-									Award = wtf as Hashtable;
+									jsonValue = Globals.AwardList[AwardIndex];
+									if (!(jsonValue is Hashtable))
+										jsonValue = RuntimeServices.Coerce(jsonValue, typeof(Hashtable));
+									Award = jsonValue as Hashtable;
 									Globals.dailyGiftList.Add(UnityBuiltins.parseInt(string.Empty + Award["GiftType"]));
 								}
 							} else {

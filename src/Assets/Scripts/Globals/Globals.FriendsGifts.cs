@@ -107,7 +107,7 @@ public partial class Globals : UnityEngine.MonoBehaviour
         {
             internal UnityEngine.WWWForm Form;
 
-            internal int ResultType;
+            internal int ResolvedGiftType;
 
             internal int GiftId;
 
@@ -133,28 +133,28 @@ public partial class Globals : UnityEngine.MonoBehaviour
                     {
                         if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Globals.jsonObj1["Result"], "Success"))
                         {
-                            this.ResultType = this.GiftType;
-                            if (this.ResultType == 2)
+                            this.ResolvedGiftType = this.GiftType;
+                            if (this.ResolvedGiftType == 2)
                             {
                                 Globals.user_gold = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Globals.jsonObj1["Gold"]);
                             }
-                            else if (this.ResultType == 3)
+                            else if (this.ResolvedGiftType == 3)
                             {
                                 this.Owner.user_token = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Globals.jsonObj1["Token"]);
                             }
-                            else if (this.ResultType == 1)
+                            else if (this.ResolvedGiftType == 1)
                             {
                                 Globals.user_SummonPoint = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Globals.jsonObj1["SummonPoint"]);
                             }
-                            else if (this.ResultType == 7)
+                            else if (this.ResolvedGiftType == 7)
                             {
                                 Globals.user_Point50 = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Globals.jsonObj1["Point50"]);
                             }
-                            else if (this.ResultType == 8)
+                            else if (this.ResolvedGiftType == 8)
                             {
                                 Globals.user_PointAll = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Globals.jsonObj1["PointAll"]);
                             }
-                            else if (this.ResultType == 4 || this.ResultType == 5 || this.ResultType == 6 || this.ResultType == 9)
+                            else if (this.ResolvedGiftType == 4 || this.ResolvedGiftType == 5 || this.ResolvedGiftType == 6 || this.ResolvedGiftType == 9)
                             {
                                 this.Owner.handleRecieveCard();
                                 Globals.recievedCardInfo = null;

@@ -7,7 +7,7 @@ public partial class Globals : MonoBehaviour
 {
     virtual public System.Collections.IEnumerator Login(string account, string pwd, bool isMd5)
     {
-        System.Collections.Hashtable hobj = default(System.Collections.Hashtable);
+        System.Collections.Hashtable monster = default(System.Collections.Hashtable);
         loginState = -2;
         if (!checkLegalName(account) || pwd == String.Empty)
         {
@@ -42,7 +42,7 @@ public partial class Globals : MonoBehaviour
 
         if (loginState == 0)
         {
-            user_email = ((string)(((string)(jsonObj1["Email"]))));
+            user_email = (string)jsonObj1["Email"];
             isRegistEmail = UnityScript.Lang.UnityBuiltins.parseInt(String.Empty + (jsonObj1["isRegistEmail"]));
             user_LV = UnityScript.Lang.UnityBuiltins.parseInt(((jsonObj1["LV"]) + (String.Empty)));
             user_EXP = UnityScript.Lang.UnityBuiltins.parseInt(((jsonObj1["EXP"]) + (String.Empty)));
@@ -97,13 +97,13 @@ public partial class Globals : MonoBehaviour
             mcards = ListX.ToList(((System.Collections.IList)(jsonObj1["Monster"])));
             for (int i = 0; i < mcards.Count; ++i)
             {
-                hobj = ((System.Collections.Hashtable)(mcards[i]));
-                if (RuntimeServices.ToBool(hobj["Active"]))
-                    CurrentMonsterInfo = hobj;
+                monster = ((System.Collections.Hashtable)(mcards[i]));
+                if (RuntimeServices.ToBool(monster["Active"]))
+                    CurrentMonsterInfo = monster;
             }
 
             if (((CurrentMonsterInfo) == (null)))
-                CurrentMonsterInfo = hobj;
+                CurrentMonsterInfo = monster;
             UnityScript.Lang.Array achieveAry = ListX.ToArray(((System.Collections.IList)(jsonObj1["AchievementList"])));
             if (DEBUG_LOGIN)
                 UnityEngine.Debug.Log("parse [AchievementList]");
@@ -140,77 +140,74 @@ public partial class Globals : MonoBehaviour
     virtual public int CheckHandCardMax()
     {
         int cardSum = ((ocards.Count + (ecards.Count)));
-        int i = default(int);
+        int result = default(int);
         if (cardSum == CARD_NUM_MAX)
         {
             HanCardErrorMessage = (((((("卡片數量已達上限") + CARD_NUM_MAX)) + "張，是否前往牌組整理?")));
-            i = 0;
+            result = 0;
         }
         else
         {
             if (cardSum > CARD_NUM_MAX)
             {
                 HanCardErrorMessage = (((((("卡片數量大於上限") + CARD_NUM_MAX)) + "張，是否前往牌組整理?")));
-                i = 1;
+                result = 1;
             }
             else
             {
-                i = -1;
+                result = -1;
             }
 
         }
 
-        return i;
+        return result;
     }
 
     virtual public int CheckMonsterMax()
     {
         int mcardSum = mcards.Count;
-        int i = default(int);
+        int result = default(int);
         if (mcardSum == MONSTER_NUM_MAX)
         {
             HanCardErrorMessage = (((((("持有神魔已達上限") + MONSTER_NUM_MAX)) + "，是否前往鬼神之塔整理?")));
-            i = 0;
+            result = 0;
         }
         else
         {
             if (mcardSum > MONSTER_NUM_MAX)
             {
                 HanCardErrorMessage = (((((("持有神魔已超出上限") + MONSTER_NUM_MAX)) + "，是否前往鬼神之塔整理?")));
-                i = 1;
+                result = 1;
             }
             else
             {
-                i = -1;
+                result = -1;
             }
 
         }
 
-        return i;
+        return result;
     }
 
     virtual public int CheckHandCardNum()
     {
         int handcard = 0;
-        System.Collections.Hashtable item = null;
-        foreach (System.Collections.Hashtable item_in_enumerator in ecards)
+        foreach (System.Collections.Hashtable item in ecards)
         {
-            item = item_in_enumerator;
             if (RuntimeServices.EqualityOperator(item["HandCard"], 1))
                 handcard++;
         }
 
-        int i = default(int);
+        int result = default(int);
         if (handcard > maxNumInDeck[1])
         {
             HanCardErrorMessage = ((MainGUI.deckTitle[1] + "裝備數量不可超過") + maxNumInDeck[1] + "張");
-            i = 1;
+            result = 1;
         }
         else
         {
-            foreach (System.Collections.Hashtable item_in_enumerator0 in ocards)
+            foreach (System.Collections.Hashtable item in ocards)
             {
-                item = item_in_enumerator0;
                 if (RuntimeServices.EqualityOperator(item["HandCard"], 1))
                     handcard++;
             }
@@ -218,39 +215,36 @@ public partial class Globals : MonoBehaviour
             if (handcard > maxNumInDeck[0])
             {
                 HanCardErrorMessage = (((("牌組裝備數量不可超過") + maxNumInDeck[0])) + "張");
-                i = 1;
+                result = 1;
             }
             else
             {
                 if (handcard < maxNumInDeck[0])
                 {
                     HanCardErrorMessage = (((("牌組裝備數量必須為") + maxNumInDeck[0])) + "張");
-                    i = -1;
+                    result = -1;
                 }
                 else
-                    i = 0;
+                    result = 0;
 
             }
 
         }
 
-        return i;
+        return result;
     }
 
     virtual public int getHandCardNum()
     {
         int handcard = 0;
-        System.Collections.Hashtable item = null;
-        foreach (System.Collections.Hashtable item_in_enumerator in ecards)
+        foreach (System.Collections.Hashtable item in ecards)
         {
-            item = item_in_enumerator;
             if (RuntimeServices.EqualityOperator(item["HandCard"], 1))
                 handcard++;
         }
 
-        foreach (System.Collections.Hashtable item_in_enumerator0 in ocards)
+        foreach (System.Collections.Hashtable item in ocards)
         {
-            item = item_in_enumerator0;
             if (RuntimeServices.EqualityOperator(item["HandCard"], 1))
                 handcard++;
         }
@@ -261,19 +255,16 @@ public partial class Globals : MonoBehaviour
     virtual public System.Collections.IEnumerator updateHandCard()
     {
         UnityScript.Lang.Array recIds = new UnityScript.Lang.Array();
-        System.Collections.Hashtable hobj = null;
-        foreach (System.Collections.Hashtable hobj_in_enumerator in ocards)
+        foreach (System.Collections.Hashtable card in ocards)
         {
-            hobj = hobj_in_enumerator;
-            if (RuntimeServices.EqualityOperator(hobj["HandCard"], 1))
-                recIds.Push(hobj["CardRecID"]);
+            if (RuntimeServices.EqualityOperator(card["HandCard"], 1))
+                recIds.Push(card["CardRecID"]);
         }
 
-        foreach (System.Collections.Hashtable hobj_in_enumerator0 in ecards)
+        foreach (System.Collections.Hashtable card in ecards)
         {
-            hobj = hobj_in_enumerator0;
-            if (RuntimeServices.EqualityOperator(hobj["HandCard"], 1))
-                recIds.Push(hobj["CardRecID"]);
+            if (RuntimeServices.EqualityOperator(card["HandCard"], 1))
+                recIds.Push(card["CardRecID"]);
         }
 
         UnityEngine.WWWForm form = new UnityEngine.WWWForm();
@@ -285,16 +276,16 @@ public partial class Globals : MonoBehaviour
 
     virtual public bool isAbleToDress(System.Collections.Hashtable info)
     {
-        int i = default(int);
+        int result = default(int);
         if (!((info["LV"]) == (null)) && user_LV < UnityScript.Lang.UnityBuiltins.parseInt(String.Empty + (info["LV"])))
         {
             unable_to_dress = "目前等級不足，無法裝備。";
-            i = 0;
+            result = 0;
         }
         else
-            i = 1;
+            result = 1;
 
-        return i != 0;
+        return result != 0;
     }
 
     virtual public bool isAbleToBuy(System.Collections.Hashtable info)
@@ -340,13 +331,13 @@ public partial class Globals : MonoBehaviour
     {
         string equipStr = String.Empty;
         System.Collections.Hashtable[] ary = activeEquip;
-        System.Collections.Hashtable uaa;
-        int index = 0, count = ((System.Array)ary).Length;
+        System.Collections.Hashtable equip;
+        int index = 0, count = ary.Length;
         for (; index < count; ++index)
         {
-            uaa = ary[index];
-            if (!((uaa) == (null)))
-                equipStr = equipStr + (",") + uaa["EquipmentID"];
+            equip = ary[index];
+            if (!((equip) == (null)))
+                equipStr = equipStr + (",") + equip["EquipmentID"];
         }
 
         return equipStr;
@@ -355,8 +346,8 @@ public partial class Globals : MonoBehaviour
     [DuckTyped]
     virtual public object getActiveEquip(int type)
     {
-        System.Collections.Hashtable hobj = activeEquip[type];
-        return (hobj) == null ? String.Empty : hobj["EquipmentID"];
+        System.Collections.Hashtable equip = activeEquip[type];
+        return (equip) == null ? String.Empty : equip["EquipmentID"];
     }
 
     virtual public System.Collections.IEnumerator updateMonster(System.Collections.Hashtable obj)
@@ -397,7 +388,7 @@ public partial class Globals : MonoBehaviour
         else
         {
             resSucc = false;
-            desc = (string)(((string)(jsonObj1["Description"])));
+            desc = (string)jsonObj1["Description"];
         }
 
     }
@@ -537,7 +528,7 @@ public partial class Globals : MonoBehaviour
             else
             {
                 resSucc = false;
-                desc = (string)(((string)(jsonObj1["Description"])));
+                desc = (string)jsonObj1["Description"];
             }
 
         }

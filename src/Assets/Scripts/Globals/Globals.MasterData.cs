@@ -9,16 +9,16 @@ public partial class Globals : MonoBehaviour
 		
 		if (requestResult) {
 			loadingDescription += "確認版本...\n";
-			bool IsPending = false;
-			float Timeout = UnityScript.Lang.UnityBuiltins.parseFloat(string.Empty+jsonObj1["AppVersion"]);
-			string PrimaryText = string.Empty + jsonObj1["Monster"] + versionName;
-			string SecondaryText = string.Empty + jsonObj1["Card"] + versionName;
-			string TertiaryText = string.Empty + jsonObj1["Achievement"] + versionName;
-			string QuaternaryText = string.Empty + jsonObj1["Equipment"] + versionName;
-			string QuinaryText = string.Empty + jsonObj1["LVTable"] + versionName + "v1";
-			string SenaryText = string.Empty + jsonObj1["ExploreMap"] + versionName;
+			bool dataUpdated = false;
+			float appVersion = UnityScript.Lang.UnityBuiltins.parseFloat(string.Empty+jsonObj1["AppVersion"]);
+			string monsterVersion = string.Empty + jsonObj1["Monster"] + versionName;
+			string cardVersion = string.Empty + jsonObj1["Card"] + versionName;
+			string achievementVersion = string.Empty + jsonObj1["Achievement"] + versionName;
+			string equipmentVersion = string.Empty + jsonObj1["Equipment"] + versionName;
+			string levelTableVersion = string.Empty + jsonObj1["LVTable"] + versionName + "v1";
+			string exploreMapVersion = string.Empty + jsonObj1["ExploreMap"] + versionName;
 			
-			if (Timeout > UnityScript.Lang.UnityBuiltins.parseFloat(versionCode)) {
+			if (appVersion > UnityScript.Lang.UnityBuiltins.parseFloat(versionCode)) {
 				loadingDescription += "程式有新版本\n請更新後再開啟遊戲。\n";
 				needsUpdate = true;
 				requestResult = false;
@@ -27,50 +27,49 @@ public partial class Globals : MonoBehaviour
 			}
 			all_versions = jsonObj1;
 			
-			if (PrimaryText != EncryptedPlayerPrefs.GetString("Monster")) {
+			if (monsterVersion != EncryptedPlayerPrefs.GetString("Monster")) {
 				Caching.CleanCache();
 				yield return StartCoroutine(getAllMonster());
-				if (requestResult) EncryptedPlayerPrefs.SetString("Monster", PrimaryText);
-				IsPending = true;
+				if (requestResult) EncryptedPlayerPrefs.SetString("Monster", monsterVersion);
+				dataUpdated = true;
 			}
 			
-			if (SecondaryText != EncryptedPlayerPrefs.GetString("Card")) {
+			if (cardVersion != EncryptedPlayerPrefs.GetString("Card")) {
 				loadingDescription += "更新卡片資料...";
 				yield return StartCoroutine(getAllCard());
-				if (requestResult) EncryptedPlayerPrefs.SetString("Card", SecondaryText);
-				IsPending = true;
+				if (requestResult) EncryptedPlayerPrefs.SetString("Card", cardVersion);
+				dataUpdated = true;
 				loadingDescription += "完成\n";
 			}
 			
-			if (QuaternaryText != EncryptedPlayerPrefs.GetString("Equipment")) {
+			if (equipmentVersion != EncryptedPlayerPrefs.GetString("Equipment")) {
 				yield return StartCoroutine(Sys_getAllEquipment());
-				if (requestResult) EncryptedPlayerPrefs.SetString("Equipment", QuaternaryText);
-				IsPending = true;
+				if (requestResult) EncryptedPlayerPrefs.SetString("Equipment", equipmentVersion);
+				dataUpdated = true;
 			}
 			
-			if (TertiaryText != EncryptedPlayerPrefs.GetString("Achievement")) {
+			if (achievementVersion != EncryptedPlayerPrefs.GetString("Achievement")) {
 				yield return StartCoroutine(getAllAchievement());
-				if (requestResult) EncryptedPlayerPrefs.SetString("Achievement", TertiaryText);
-				IsPending = true;
+				if (requestResult) EncryptedPlayerPrefs.SetString("Achievement", achievementVersion);
+				dataUpdated = true;
 			}
 			
-			if (QuinaryText != EncryptedPlayerPrefs.GetString("LVTable")) {
+			if (levelTableVersion != EncryptedPlayerPrefs.GetString("LVTable")) {
 				yield return StartCoroutine(getLevelTable());
-				if (requestResult) EncryptedPlayerPrefs.SetString("LVTable", QuinaryText);
+				if (requestResult) EncryptedPlayerPrefs.SetString("LVTable", levelTableVersion);
 			}
 			
-			if (exploreMapAry == null || SenaryText != EncryptedPlayerPrefs.GetString("ExploreMap")) {
+			if (exploreMapAry == null || exploreMapVersion != EncryptedPlayerPrefs.GetString("ExploreMap")) {
 				yield return StartCoroutine(getExploreMap());
-				if (requestResult) EncryptedPlayerPrefs.SetString("ExploreMap", SenaryText);
-				IsPending = true;
+				if (requestResult) EncryptedPlayerPrefs.SetString("ExploreMap", exploreMapVersion);
+				dataUpdated = true;
 			}
 			
 			yield return StartCoroutine(getSummonList());
 			yield return StartCoroutine(getStageOpenCount());
 			
-			if (IsPending) {
-				string SeptenaryText = MiniJSON.jsonEncode(all_card_info);
-				EncryptedPlayerPrefs.SetString("all_card_info", SeptenaryText);
+			if (dataUpdated) {
+				EncryptedPlayerPrefs.SetString("all_card_info", MiniJSON.jsonEncode(all_card_info));
 				loadingDescription += "儲存資料\n";
 			}
 		}
@@ -140,25 +139,24 @@ public partial class Globals : MonoBehaviour
 		yield return StartCoroutine(doHttpRequest("getLevelTable",null));
 		
 		if (requestResult) {
-			System.Collections.IList tmpAry = (System.Collections.IList)jsonObj1["LVTable"];
-			UnityScript.Lang.Array levelArray = ListX.ToArray(tmpAry);
+			UnityScript.Lang.Array levelArray = ListX.ToArray((System.Collections.IList)jsonObj1["LVTable"]);
 			levelExp = new int[levelArray.length + 1];
 			int level;
 			int experience;
 			int point;
-			int friendQuota2;
+			int levelFriendQuota;
 			System.Collections.Hashtable levelRow; 
 			foreach (System.Object levelItem in levelArray) {
 				levelRow = (System.Collections.Hashtable)levelItem;
 				level = UnityScript.Lang.UnityBuiltins.parseInt(levelRow["LV"] +"");
 				experience = UnityScript.Lang.UnityBuiltins.parseInt(levelRow["EXP"] +"");
 				point = UnityScript.Lang.UnityBuiltins.parseInt(levelRow["Point"] +"");
-				friendQuota2 = UnityScript.Lang.UnityBuiltins.parseInt(levelRow["FriendQuota"] +"");
-				if (level < 150)
+				levelFriendQuota = UnityScript.Lang.UnityBuiltins.parseInt(levelRow["FriendQuota"] +"");
+				if (level < MAX_LEVEL)
 				{
 					levelExp[level]    = experience;
 					levelPoint[level]  = point;
-					levelQuota[level]  = friendQuota2;
+					levelQuota[level]  = levelFriendQuota;
 				}
 			}
 			PlayerPrefsX.SetIntArray("levelExp",levelExp);
@@ -172,8 +170,7 @@ public partial class Globals : MonoBehaviour
 		yield return StartCoroutine(doHttpRequest("getAllAchievement",null));
 		
 		if (requestResult) {
-			System.Collections.IList tmpAry = (System.Collections.IList)jsonObj1["AchievementList"];
-			UnityScript.Lang.Array achievementArray = ListX.ToArray(tmpAry);
+			UnityScript.Lang.Array achievementArray = ListX.ToArray((System.Collections.IList)jsonObj1["AchievementList"]);
 			int achievementId;				
 			System.Collections.Hashtable achievement; 
 			foreach (System.Object achievementItem in achievementArray) {

@@ -666,35 +666,35 @@ public partial class Globals : MonoBehaviour
     }
 
     [System.Serializable]
-    internal sealed partial class ReservedCoroutine : GenericGenerator<Coroutine>
+    internal sealed partial class VersionCheck : GenericGenerator<Coroutine>
     {
         internal Globals Owner;
 
-        public ReservedCoroutine(Globals owner)
+        public VersionCheck(Globals owner)
         {
             Owner = owner;
         }
 
         public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
         {
-            return new ReservedCoroutineEnumerator(Owner);
+            return new VersionCheckEnumerator(Owner);
         }
 
         [System.Serializable]
-        internal sealed partial class ReservedCoroutineEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+        internal sealed partial class VersionCheckEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
         {
-            internal bool IsPending;
-            internal float Timeout;
-            internal string PrimaryText;
-            internal string SecondaryText;
-            internal string TertiaryText;
-            internal string QuaternaryText;
-            internal string QuinaryText;
-            internal string SenaryText;
-            internal string SeptenaryText;
+            internal bool DataUpdated;
+            internal float AppVersion;
+            internal string MonsterVersion;
+            internal string CardVersion;
+            internal string AchievementVersion;
+            internal string EquipmentVersion;
+            internal string LevelTableVersion;
+            internal string ExploreMapVersion;
+            internal string CardInfoJson;
             internal Globals Owner;
 
-            public ReservedCoroutineEnumerator(Globals owner)
+            public VersionCheckEnumerator(Globals owner)
             {
                 Owner = owner;
             }

@@ -56,8 +56,7 @@ public partial class Globals : MonoBehaviour {
 	
 	public IEnumerator getRank(int rankType){ //rankType 0=lv , 1=gold , 2=pk
 		if (UserRank[rankType] != null) {
-			var userRankInfo = UserRank[rankType];
-			var updateTime = (float)userRankInfo["updateTime"];
+			var updateTime = (float)UserRank[rankType]["updateTime"];
 			if (Time.time - updateTime < 120)
 				yield break;
 		}
@@ -70,8 +69,7 @@ public partial class Globals : MonoBehaviour {
 			UserRank[rankType] = jsonObj1["UserRank"] as Hashtable;
 			Ranks[rankType] = ListX.ToArray(jsonObj1["Ranks"] as IList);
 			
-			var userRankInfo = UserRank[rankType];
-			userRankInfo["updateTime"] = Time.time;
+			UserRank[rankType]["updateTime"] = Time.time;
 		}
 		yield return 1;
 	}
@@ -85,9 +83,9 @@ public partial class Globals : MonoBehaviour {
 		if (requestResult) {
 			user_Achievement = jsonObj1["UserAchievement"] as IList;
 			
-			var user_AchievementHash = ListX.ToArray(jsonObj1["UserAchievement"] as IList);
-			if (user_AchievementHash != null && user_AchievementHash.Count > 0) {
-				foreach(Hashtable rowValue in user_AchievementHash){
+			var achievementArray = ListX.ToArray(jsonObj1["UserAchievement"] as IList);
+			if (achievementArray != null && achievementArray.Count > 0) {
+				foreach(Hashtable rowValue in achievementArray){
 					int achieveId = System.Convert.ToInt32(rowValue ["AchievementID"]);
 					myAchievementList[achieveId] = System.Convert.ToSingle(rowValue ["Percentage"]);
 				}

@@ -389,32 +389,32 @@ public partial class Globals : MonoBehaviour {
                 continue;
             }
             String equipID = (String) equip["EquipmentID"];
-            Hashtable eobj = (Hashtable)all_card_info[equipID];
-            if (eobj["ATK"] != null) user_equipmentATK += UnityScript.Lang.UnityBuiltins.parseInt(string.Empty+eobj["ATK"]);
-            if (eobj["DEF"] != null) user_equipmentDEF += UnityScript.Lang.UnityBuiltins.parseInt(string.Empty+eobj["DEF"]);
+            Hashtable equipInfo = (Hashtable)all_card_info[equipID];
+            if (equipInfo["ATK"] != null) user_equipmentATK += UnityScript.Lang.UnityBuiltins.parseInt(string.Empty+equipInfo["ATK"]);
+            if (equipInfo["DEF"] != null) user_equipmentDEF += UnityScript.Lang.UnityBuiltins.parseInt(string.Empty+equipInfo["DEF"]);
         }
 	}
 	public virtual String getInformation()
 	{
 		updateEquipEffect();
 		
-		String behindString = string.Empty;
+		String infoText = string.Empty;
         if (levelExp != null && levelExp.Length > user_LV + 1)
-            behindString += "升級所需經驗值：" + (levelExp[user_LV + 1] - user_EXP) + "\n";
+            infoText += "升級所需經驗值：" + (levelExp[user_LV + 1] - user_EXP) + "\n";
         else
-            behindString += "已達目前最高等級\n";
+            infoText += "已達目前最高等級\n";
         if (mcards != null)
         {
-            behindString += "神魔卡數：" + mcards.Count + "/" + MONSTER_NUM_MAX + "\n";
+            infoText += "神魔卡數：" + mcards.Count + "/" + MONSTER_NUM_MAX + "\n";
         }
-        behindString += "一般牌數：" + getCardNum() + "/" + CARD_NUM_MAX + "\n";
-        behindString += "裝備提升攻擊：" + user_equipmentATK + "\n";
-        behindString += "裝備提升防禦：" + user_equipmentDEF + "\n";
-        behindString += "帳號：" + user_account + "\n";
-        behindString += "推薦ID：" + user_recommendID + "\n";
-        behindString += "推薦次數：" + user_recommendNum + "\n";
+        infoText += "一般牌數：" + getCardNum() + "/" + CARD_NUM_MAX + "\n";
+        infoText += "裝備提升攻擊：" + user_equipmentATK + "\n";
+        infoText += "裝備提升防禦：" + user_equipmentDEF + "\n";
+        infoText += "帳號：" + user_account + "\n";
+        infoText += "推薦ID：" + user_recommendID + "\n";
+        infoText += "推薦次數：" + user_recommendNum + "\n";
         
-        return behindString;
+        return infoText;
 	}
 	public virtual bool checkLegalName(String text)
 	{
@@ -570,8 +570,8 @@ public partial class Globals : MonoBehaviour {
 		int my_lv = getLevelByExp(exp);
 		if (levelExp.Length > my_lv + 1)
         {
-			float tempexp = levelExp[my_lv + 1] - levelExp[my_lv];
-			return ( tempexp > 0 ) ? ((exp - levelExp[my_lv]) / tempexp) : 0;
+			float levelExpSpan = levelExp[my_lv + 1] - levelExp[my_lv];
+			return ( levelExpSpan > 0 ) ? ((exp - levelExp[my_lv]) / levelExpSpan) : 0;
         }
         else return 0;
 	}
@@ -581,13 +581,13 @@ public partial class Globals : MonoBehaviour {
 	
 	public virtual int getExpByLevel(int myLV){ return myLV * (myLV+1) * 15 / 2;}
 	
-	public virtual int getSalePrize(Hashtable hobj)
+	public virtual int getSalePrize(Hashtable monster)
     {
-        String monsterID = (String)hobj["MonsterID"];
-        Hashtable cobj = (Hashtable)all_card_info[monsterID];
-		int rawValue = Convert.ToInt32(cobj["Sale"]);
-		int starValue = Convert.ToInt32(cobj["Star"]) + 2;
-		int lv = Convert.ToInt32(hobj["LV"]);
+        String monsterID = (String)monster["MonsterID"];
+        Hashtable monsterInfo = (Hashtable)all_card_info[monsterID];
+		int rawValue = Convert.ToInt32(monsterInfo["Sale"]);
+		int starValue = Convert.ToInt32(monsterInfo["Star"]) + 2;
+		int lv = Convert.ToInt32(monster["LV"]);
 		return rawValue + (starValue * 15 * (lv - 1));
     }
     
