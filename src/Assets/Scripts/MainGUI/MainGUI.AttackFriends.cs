@@ -183,11 +183,9 @@ public partial class MainGUI : BasicView
 	
 	public virtual void loadMagicTex(string magicID)
 	{
-		Texture2D texMagic2 = null;
 		for (int i = 0; i < effPhoto.Length; i++)
 		{
-			texMagic2 = this.magicTex(magicID + "-" + (i + 1) + string.Empty);
-			this.effPhoto[i] = texMagic2;
+			this.effPhoto[i] = this.magicTex(magicID + "-" + (i + 1) + string.Empty);
 		}
 	}
 	
@@ -417,14 +415,13 @@ public partial class MainGUI : BasicView
 			}
 			Hashtable hash = (Hashtable)hashObj;
 			this.drawImage(new Vector2((float)28, (float)(105 * i)), this.uiTex("UI_gift_info"));
-			MainGUI mainGUI = this;
 			Rect position = new Rect((float)63, (float)(105 * i + 15), (float)300, (float)40);
 			object text = hash["Title"];
 			if (!(text is string))
 			{
 				text = RuntimeServices.Coerce(text, typeof(string));
 			}
-			mainGUI.Label(position, (string)text, new Color((float)232 / 255, (float)226 / 255, (float)178 / 255), (float)25, TextAnchor.MiddleLeft);
+			this.Label(position, (string)text, new Color((float)232 / 255, (float)226 / 255, (float)178 / 255), (float)25, TextAnchor.MiddleLeft);
 			this.Label(new Rect((float)373, (float)(105 * i + 15), (float)400, (float)40), "飛鴿送達時間：" + hash["SendTime"], new Color((float)232 / 255, (float)226 / 255, (float)178 / 255), (float)25, TextAnchor.MiddleLeft);
 			string detailStr = string.Empty;
 			int type = RuntimeServices.UnboxInt32(hash["GiftType"]);
@@ -442,12 +439,12 @@ public partial class MainGUI : BasicView
 			default:
 				string cardid = hash["GiftItem"] + string.Empty;
 				cardid = cardid.Replace(" ", string.Empty);
-				object hashObj2 = Globals.all_card_info[cardid];
-				if (!(hashObj2 is Hashtable))
+				object cardObj = Globals.all_card_info[cardid];
+				if (!(cardObj is Hashtable))
 				{
-					hashObj2 = RuntimeServices.Coerce(hashObj2, typeof(Hashtable));
+					cardObj = RuntimeServices.Coerce(cardObj, typeof(Hashtable));
 				}
-				Hashtable card = (Hashtable)hashObj2;
+				Hashtable card = (Hashtable)cardObj;
 				if (card != null && card.ContainsKey("Name"))
 				{
 					detailStr = this.gString[type - 1] + " " + card["Name"];

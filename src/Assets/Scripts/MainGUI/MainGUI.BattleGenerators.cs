@@ -32,23 +32,23 @@ public partial class MainGUI : BasicView
 
                 if (Client.you == "EXPLORE")
                 {
-                    if (Client.win == 1)
+                    if (Client.win == (int)Enum.Finish.RIGHT)
                     {
                         System.Object stageFightValue = MainGUI.currentStageInfo["StageFightID"];
-                        this.Name = stageFightValue is string ? (string)stageFightValue : (string)Boo.Lang.Runtime.RuntimeServices.Coerce(stageFightValue, typeof(string));
-                        return Yield(2, this.Owner.StartCoroutine_Auto(this.Owner.globals.getExploreWinResult(this.Name)));
+                        this.StageFightId = stageFightValue is string ? (string)stageFightValue : (string)Boo.Lang.Runtime.RuntimeServices.Coerce(stageFightValue, typeof(string));
+                        return Yield(2, this.Owner.StartCoroutine_Auto(this.Owner.globals.getExploreWinResult(this.StageFightId)));
                     }
-                    else if (Client.win == -1)
+                    else if (Client.win == (int)Enum.Finish.LEFT)
                     {
                         return Yield(4, new UnityEngine.WaitForSeconds(2.2f));
                     }
                 }
                 else if (Client.you == "WAR")
                 {
-                    Step = UnityScript.Lang.UnityBuiltins.parseInt(Boo.Lang.Runtime.RuntimeServices.op_Addition(String.Empty, MainGUI.currentStageInfo["HP"]));
+                    WarStartHP = UnityScript.Lang.UnityBuiltins.parseInt(Boo.Lang.Runtime.RuntimeServices.op_Addition(String.Empty, MainGUI.currentStageInfo["HP"]));
                     System.Object battleIdValue = MainGUI.currentStageInfo["BattleID"];
                     string battleId = battleIdValue is string ? (string)battleIdValue : (string)Boo.Lang.Runtime.RuntimeServices.Coerce(battleIdValue, typeof(string));
-                    return Yield(5, this.Owner.StartCoroutine_Auto(this.Owner.globals.getWarResult(battleId, Step - Client.yourMonInfo.HP)));
+                    return Yield(5, this.Owner.StartCoroutine_Auto(this.Owner.globals.getWarResult(battleId, WarStartHP - Client.yourMonInfo.HP)));
                 }
 
                 return EnterReward();
@@ -136,7 +136,7 @@ public partial class MainGUI : BasicView
                 savedColorFull = UnityEngine.GUI.color;
                 savedColorFull.a = fullAlpha;
                 UnityEngine.GUI.color = savedColorFull;
-                if (Client.win == 1 || Client.you == "WAR")
+                if (Client.win == (int)Enum.Finish.RIGHT || Client.you == "WAR")
                 {
                     reportRect = owner.drawImage(owner.screenWidth / 2, owner.screenHeight / 2, owner.uiTex("UI_fight_report1"), UnityEngine.TextAnchor.MiddleCenter);
                     if (Client.you == "WAR") owner.Label(reportRect, "\n參戰獎勵", UnityEngine.Color.yellow, 43f, UnityEngine.TextAnchor.UpperCenter);
@@ -163,7 +163,7 @@ public partial class MainGUI : BasicView
                         if (Client.you == "EXPLORE")
                         {
                             if (owner.showRecieveCard())
-                                Client.win = 2;
+                                Client.win = (int)Enum.Finish.FIVECARD;
                             else
                                 return Yield(2, owner.StartCoroutine_Auto(owner.loadScene(null, UnityEngine.Vector3.zero)));
                         }
@@ -173,9 +173,9 @@ public partial class MainGUI : BasicView
                         Client.you = null;
                     }
                 }
-                else if (Client.win != 2)
+                else if (Client.win != (int)Enum.Finish.FIVECARD)
                 {
-                    if (Client.win == -1 && Client.you == "EXPLORE")
+                    if (Client.win == (int)Enum.Finish.LEFT && Client.you == "EXPLORE")
                     {
                         owner.drawImage(owner.screenWidth / 2, owner.screenHeight / 2, owner.uiTex("UI_fight_fail"), UnityEngine.TextAnchor.MiddleCenter);
                         if (owner.Button(90f, 510f, "btn_exit"))
@@ -420,21 +420,21 @@ public partial class MainGUI : BasicView
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator()
         {
-            return new MainGUI.DesideCardsIterator.WaitOnlyEnumerator(this.owner);
+            return new MainGUI.DesideCardsIterator.DesideCardsEnumerator(this.owner);
         }
 
         [System.Serializable]
-        internal sealed partial class WaitOnlyEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class DesideCardsEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
         {
-            internal int intValueA;
+            internal int cardIndex;
 
             internal int intValueB;
 
-            internal System.String textValue;
+            internal System.String cardId;
 
             internal MainGUI owner;
 
-            public WaitOnlyEnumerator(MainGUI self)
+            public DesideCardsEnumerator(MainGUI self)
             {
                 this.owner = self;
             }
@@ -446,33 +446,33 @@ public partial class MainGUI : BasicView
                     case 1:
                         return false;
                     case 2:
-                        intValueA++;
+                        cardIndex++;
                         return PlayCards();
                 }
 
                 Client.myCards = new UnityScript.Lang.Array();
-                intValueA = 0;
+                cardIndex = 0;
                 return PlayCards();
             }
 
             // 選中的手牌成為 Client.myCards，由牌組補牌，再進行下一步
             private bool PlayCards()
             {
-                while (intValueA < Client.myHandCards.length)
+                while (cardIndex < Client.myHandCards.length)
                 {
-                    if (owner.deside[intValueA] != 0)
+                    if (owner.deside[cardIndex] != 0)
                     {
-                        textValue = MainGUI.GetID(Client.myHandCards[intValueA]);
-                        Client.myCards.Push(textValue);
-                        owner.deside[intValueA] = 0;
+                        cardId = MainGUI.GetID(Client.myHandCards[cardIndex]);
+                        Client.myCards.Push(cardId);
+                        owner.deside[cardIndex] = 0;
                         if (owner.handCards.length == 0) owner.handCards = Globals.getHandCards();
-                        Client.myHandCards[intValueA] = owner.handCards.Pop();
-                        owner.cardPos[intValueA] = new UnityEngine.Vector2(980f + intValueA * 1000, owner.cardPos[intValueA].y);
+                        Client.myHandCards[cardIndex] = owner.handCards.Pop();
+                        owner.cardPos[cardIndex] = new UnityEngine.Vector2(980f + cardIndex * 1000, owner.cardPos[cardIndex].y);
                         owner.PlaySound("movecards");
                         return Yield(2, new UnityEngine.WaitForSeconds(0.1f));
                     }
 
-                    intValueA++;
+                    cardIndex++;
                 }
 
                 owner.StartCoroutine_Auto(owner.client.nextStep());
@@ -782,18 +782,18 @@ public partial class MainGUI : BasicView
     }
 
     [System.Serializable]
-    internal sealed partial class NextStepGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed partial class PushSetupGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal MainGUI owner;
 
-        public NextStepGenerator(MainGUI self)
+        public PushSetupGenerator(MainGUI self)
         {
             this.owner = self;
         }
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator()
         {
-            return new MainGUI.NextStepGenerator.NextStepEnumerator(this.owner);
+            return new MainGUI.PushSetupGenerator.PushSetupEnumerator(this.owner);
         }
     }
 

@@ -15,7 +15,7 @@ public partial class MainGUI : BasicView
 		}
 	}
 	
-	public virtual Hashtable drawCard(int x, int y, object card, bool flag)
+	public virtual Hashtable drawCard(int x, int y, object card, bool showEquipButton)
 	{
 		Hashtable rec = card as Hashtable;
 		string id = GetID(card);
@@ -31,7 +31,7 @@ public partial class MainGUI : BasicView
 		object atk = v("ATK") ?? info["MyATKVal"], def = v("DEF") ?? info["MyDEFVal"];
 		if (atk != null) { drawImage(x + 10, y + 270, cardTex("card_btn_1_l")); Label(x + 50, y + 272, string.Empty + atk, Color.white); }
 		if (def != null) { drawImage(x + 120, y + 270, cardTex("card_btn_2_l")); Label(x + 160, y + 272, string.Empty + def, Color.white); }
-		if (flag && rec != null && currentState == MenuState.Deck)
+		if (showEquipButton && rec != null && currentState == MenuState.Deck)
 		{
 			bool inHand = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rec["HandCard"], 1);
 			if (Button(x + normalCardSize.x / 2, y + normalCardSize.y + 17, uiTex(inHand ? "btn_unequip" : "btn_equip"), TextAnchor.UpperCenter))
@@ -40,7 +40,7 @@ public partial class MainGUI : BasicView
 				if (!inHand && globals.CheckHandCardNum() == 1) { rec["HandCard"] = 0; showDialog(Globals.HanCardErrorMessage); }
 			}
 		}
-		else if (flag && rec != null && currentState == MenuState.Equip)
+		else if (showEquipButton && rec != null && currentState == MenuState.Equip)
 		{
 			Hashtable worn = Globals.activeEquip[equipType];
 			if (Button(x + normalCardSize.x / 2, y + normalCardSize.y + 17, uiTex(worn == rec ? "btn_unequip" : "btn_equip"), TextAnchor.UpperCenter))
@@ -441,10 +441,9 @@ public partial class MainGUI : BasicView
 		{
 			for (int i = 1; i < Client.oppoNick.Length && i < 15; i++)
 			{
-			 	string data = Client.oppoNick[i];
-				string[] a = data.Split(";"[0]);
-				string nick = a[0];
-				string lv = a[3];
+				string[] fields = Client.oppoNick[i].Split(";"[0]);
+				string nick = fields[0];
+				string lv = fields[3];
 				
 				if (pickedPlayer == i)
 				{

@@ -55,11 +55,11 @@ public partial class MainGUI : BasicView
 
         for (int i = 0; i < cardList.Count; i++)
         {
-            var s = (Hashtable) cardList[i];
+            var card = (Hashtable) cardList[i];
             var p = new Vector2(i % 4 * smallCardSpace.x, i / 4 * smallCardSpace.y);
 
-            if (drawSmallCard(p.x, p.y, s["CardID"])) selectedCard = i;
-            if (RuntimeServices.EqualityOperator(s["HandCard"], 1))
+            if (drawSmallCard(p.x, p.y, card["CardID"])) selectedCard = i;
+            if (RuntimeServices.EqualityOperator(card["HandCard"], 1))
             {
                 numHandcard++;
                 drawImage(p.x + smallCardSize.x, p.y, uiTex("UI_equip_icon2"),TextAnchor.UpperRight);
@@ -415,9 +415,9 @@ public partial class MainGUI : BasicView
     {
         this.currentState = MenuState.Equip;
         this.equipType = type;
-        string str = Globals.EQUIP_TYPE_NAME[type];
+        string equipTypeName = Globals.EQUIP_TYPE_NAME[type];
 
-        this.cardList = ListX.ToList((IList)Globals.user_equipments[str]);
+        this.cardList = ListX.ToList((IList)Globals.user_equipments[equipTypeName]);
         this.cardList = cardList.OrderBy(CompareLV).ToList();
         globals.updateEquipEffect();
         ResetScrollView();
@@ -454,11 +454,11 @@ public partial class MainGUI : BasicView
             string cardstr = (string)globals.getActiveEquip(i);
             if (cardstr != string.Empty)
             {
-                Rect po = drawImage(eqTypePos[i].x + 58, eqTypePos[i].y + 63, cardTex(cardstr), TextAnchor.MiddleCenter);
+                Rect equipRect = drawImage(eqTypePos[i].x + 58, eqTypePos[i].y + 63, cardTex(cardstr), TextAnchor.MiddleCenter);
                 var card = (Hashtable)Globals.all_card_info[cardstr];
 
-                po.y = po.y + 20;
-                this.Label(po, (string)card["Name"], Color.black, 20, TextAnchor.LowerCenter);
+                equipRect.y = equipRect.y + 20;
+                this.Label(equipRect, (string)card["Name"], Color.black, 20, TextAnchor.LowerCenter);
             }
         }
 

@@ -87,7 +87,7 @@ public partial class MainGUI : BasicView
                 if (menuMonster)
                 {
                     Quaternion monsterRotation = menuMonster.transform.rotation;
-                    monsterRotation.eulerAngles = new Vector3(0, rotateTower * 180 / 3.1415927f, 0);
+                    monsterRotation.eulerAngles = new Vector3(0, rotateTower * 180 / Mathf.PI, 0);
                     menuMonster.transform.rotation = monsterRotation;
                 }
             }
@@ -245,52 +245,52 @@ public partial class MainGUI : BasicView
             {
                 if (obj is Hashtable)
                 {
-                    Hashtable result = (Hashtable)obj;
-                    if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["CardID"]))
+                    Hashtable record = (Hashtable)obj;
+                    if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["CardID"]))
                     {
-                        id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(result["CardID"], typeof(string));
+                        id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(record["CardID"], typeof(string));
                     }
                     else
                     {
-                        if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["MonsterID"]))
+                        if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["MonsterID"]))
                         {
-                            id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(result["MonsterID"], typeof(string));
+                            id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(record["MonsterID"], typeof(string));
                         }
                         else
                         {
-                            if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["SummonID"]))
+                            if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["SummonID"]))
                             {
-                                id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, result["SummonID"]);
+                                id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, record["SummonID"]);
                             }
                             else
                             {
-                                if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["ExtraStoreID"]))
+                                if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["ExtraStoreID"]))
                                 {
-                                    id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, result["ExtraStoreID"]);
+                                    id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, record["ExtraStoreID"]);
                                 }
                                 else
                                 {
-                                    if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["TokenStoreID"]))
+                                    if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["TokenStoreID"]))
                                     {
-                                        id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, result["TokenStoreID"]);
+                                        id = Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, record["TokenStoreID"]);
                                     }
                                     else
                                     {
-                                        if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["EquiStoreID"]))
+                                        if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["EquiStoreID"]))
                                         {
-                                            id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(result["EquiStoreID"], typeof(string));
+                                            id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(record["EquiStoreID"], typeof(string));
                                         }
                                         else
                                         {
-                                            if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["EquipmentID"]))
+                                            if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["EquipmentID"]))
                                             {
-                                                id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(result["EquipmentID"], typeof(string));
+                                                id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(record["EquipmentID"], typeof(string));
                                             }
                                             else
                                             {
-                                                if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["GiftID"]))
+                                                if (Boo.Lang.Runtime.RuntimeServices.ToBool(record["GiftID"]))
                                                 {
-                                                    id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(result["GiftID"], typeof(string));
+                                                    id = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(record["GiftID"], typeof(string));
                                                 }
                                             }
                                         }
@@ -325,9 +325,9 @@ public partial class MainGUI : BasicView
         }
         else
         {
-            GameObject obj = (GameObject)Instantiate(prefab, parent.position, Quaternion.identity);
-            obj.transform.parent = parent;
-            Destroy(obj, 30);
+            GameObject effect = (GameObject)Instantiate(prefab, parent.position, Quaternion.identity);
+            effect.transform.parent = parent;
+            Destroy(effect, 30);
         }
         this.PlaySound(name);
     }
@@ -345,20 +345,20 @@ public partial class MainGUI : BasicView
     protected virtual void drawNumber3D(Vector3 pos, int number)
     {
         Vector3 screenPos = this.camera.WorldToScreenPoint(pos);
-        Vector2 value = this.adjustScreenPos(new Vector2(screenPos.x, screenPos.y));
+        Vector2 guiPos = this.adjustScreenPos(new Vector2(screenPos.x, screenPos.y));
         if (number > 0)
         {
-            this.drawText(value, new Vector2(32, 58), 0, Boo.Lang.Runtime.RuntimeServices.op_Addition(":", (object)number), uiTex("number_HP2"), 12, 48, TextAlignment.Center);
+            this.drawText(guiPos, new Vector2(32, 58), 0, Boo.Lang.Runtime.RuntimeServices.op_Addition(":", (object)number), uiTex("number_HP2"), 12, 48, TextAlignment.Center);
         }
         else
         {
             if (number < 0)
             {
-                this.drawText(value, new Vector2(32, 58), 0, Boo.Lang.Runtime.RuntimeServices.op_Addition(";", (object)(-number)), uiTex("number_HP"), 12, 48, TextAlignment.Center);
+                this.drawText(guiPos, new Vector2(32, 58), 0, Boo.Lang.Runtime.RuntimeServices.op_Addition(";", (object)(-number)), uiTex("number_HP"), 12, 48, TextAlignment.Center);
             }
             else
             {
-                drawImage(value, uiTex("UI_fight_defence"), TextAnchor.UpperCenter);
+                drawImage(guiPos, uiTex("UI_fight_defence"), TextAnchor.UpperCenter);
             }
         }
     }
@@ -373,7 +373,7 @@ public partial class MainGUI : BasicView
         {
             backgroundSrc =  "UI_login_bg";
             backgroundAlpha =  1;
-            drawImage( 0, 0, (Texture2D)uiTex("UI_login_title02"));
+            drawImage( 0, 0, uiTex("UI_login_title02"));
             GUI.Box(new Rect( 67, 135, 825, 455), string.Empty);
             GUI.BeginGroup(new Rect( 67, 135, 825, 455));
             Label(new Rect( 0, 25, 825, 40), "系統維護公告", new Color(0.92156863f, 0.52156866f, 0.22352941f), 36, TextAnchor.UpperCenter);
@@ -411,7 +411,7 @@ public partial class MainGUI : BasicView
                     {
                         backgroundAlpha =  1;
                         Label( 110, 600, "讀取中，請稍候…", Color.white);
-                        drawImage(70, 600, (Texture2D)uiTex("00_loading2"), Mathf.FloorToInt(Time.time * 300 / 12) * 12, 1, TextAnchor.MiddleCenter);
+                        drawImage(70, 600, uiTex("00_loading2"), Mathf.FloorToInt(Time.time * 300 / 12) * 12, 1, TextAnchor.MiddleCenter);
                     }
                     else
                     {
@@ -604,7 +604,7 @@ public partial class MainGUI : BasicView
                         }
                         if (Globals.isDoing)
                         {
-                            drawImage(70, 600, (Texture2D)uiTex("00_loading2"), Mathf.FloorToInt(Time.time * 300 / 12) * 12, 1, TextAnchor.MiddleCenter);
+                            drawImage(70, 600, uiTex("00_loading2"), Mathf.FloorToInt(Time.time * 300 / 12) * 12, 1, TextAnchor.MiddleCenter);
                         }
                     }
                 }
@@ -836,7 +836,7 @@ public partial class MainGUI : BasicView
         {
             if (40 <= helper.helpStep)
             {
-                if (Button(960, 0, (Texture2D)uiTex("UI_mainmenu_btn_menu"), TextAnchor.UpperRight))
+                if (Button(960, 0, uiTex("UI_mainmenu_btn_menu"), TextAnchor.UpperRight))
                 {
                     selectMenuItem(99);
                     return;
@@ -859,7 +859,7 @@ public partial class MainGUI : BasicView
         Matrix4x4 savedMatrix = GUI.matrix;
         Vector2 pivotScreenPos = reversedScreenPos(pivotPoint);
         GUIUtility.RotateAroundPivot(rotAngle, pivotScreenPos);
-        drawImage(ltPoint.x, ltPoint.y, (Texture2D)uiTex("UI_mainmenu_circle1"));
+        drawImage(ltPoint.x, ltPoint.y, uiTex("UI_mainmenu_circle1"));
         GUI.matrix = savedMatrix;
         Color guiColor = GUI.color;
         guiColor.a = 1;
@@ -889,12 +889,12 @@ public partial class MainGUI : BasicView
                 }
             }
         }
-        drawImage(ltPoint.x + 6, ltPoint.y + 95, (Texture2D)uiTex("title_red"));
+        drawImage(ltPoint.x + 6, ltPoint.y + 95, uiTex("title_red"));
         for (int index = 0; index < menuIconName.Length; index++)
         {
-            float angle = (rotAngle - index * anglePerItem + angleAdjust + anglePerItem * 4) * 3.1415927f / 180;
+            float angle = (rotAngle - index * anglePerItem + angleAdjust + anglePerItem * 4) * Mathf.PI / 180;
             Vector2 pos = pivotPoint + new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            if (Button(pos.x - 81, pos.y - 37, (Texture2D)uiTex(menuIconName[index])))
+            if (Button(pos.x - 81, pos.y - 37, uiTex(menuIconName[index])))
             {
                 if (selectItem == index && rotAngle == targetAngle)
                 {
@@ -932,14 +932,14 @@ public partial class MainGUI : BasicView
         }
         if (sceneObject == null)
         {
-            GameObject obj = (GameObject)loader.loadScene(getMainMenuBg());
-            if (obj == null)
+            GameObject scenePrefab = (GameObject)loader.loadScene(getMainMenuBg());
+            if (scenePrefab == null)
             {
                 Debug.LogError(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("loadScene: scene/", getMainMenuBg()), " NOT exist."));
             }
             else
             {
-                this.sceneObject = (GameObject)Instantiate(obj);
+                this.sceneObject = (GameObject)Instantiate(scenePrefab);
                 this.sceneObject.transform.position = Vector3.zero;
                 this.sceneObject.name = getMainMenuBg();
             }

@@ -3,13 +3,13 @@ using System.Collections;
 
 public partial class MainGUI : BasicView
 {
-    internal sealed partial class NextStepGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed partial class PushSetupGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         [System.Serializable]
-        internal sealed class NextStepEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class PushSetupEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal MainGUI owner;
-            public NextStepEnumerator(MainGUI view){owner=view;}
+            public PushSetupEnumerator(MainGUI view){owner=view;}
             public override bool MoveNext()
             {
                 switch (_state)
@@ -142,19 +142,19 @@ public partial class MainGUI : BasicView
     [System.Serializable]
     internal sealed class SearchByLevelGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
-        internal int userLevel2;
+        internal int userLevel;
         internal MainGUI owner;
-        public SearchByLevelGenerator(int ulv, MainGUI view){userLevel2=ulv;owner=view;}
+        public SearchByLevelGenerator(int ulv, MainGUI view){userLevel=ulv;owner=view;}
         public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator()
         {
-            return new MainGUI.SearchByLevelGenerator.SearchByLevelEnumerator(userLevel2, owner);
+            return new MainGUI.SearchByLevelGenerator.SearchByLevelEnumerator(userLevel, owner);
         }
         [System.Serializable]
         internal sealed class SearchByLevelEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
-            internal int userLevel3;
+            internal int userLevel;
             internal MainGUI owner;
-            public SearchByLevelEnumerator(int ulv, MainGUI view){userLevel3=ulv;owner=view;}
+            public SearchByLevelEnumerator(int ulv, MainGUI view){userLevel=ulv;owner=view;}
             public override bool MoveNext()
             {
                 switch (_state)
@@ -181,7 +181,7 @@ public partial class MainGUI : BasicView
                 owner.searchNo = 0;
                 owner.showWait = true;
                 owner.searchTypeLV = true;
-                return Yield(2, owner.StartCoroutine_Auto(owner.globals.getSearchList(userLevel3)));
+                return Yield(2, owner.StartCoroutine_Auto(owner.globals.getSearchList(userLevel)));
             }
         }
     }
@@ -714,9 +714,9 @@ public partial class MainGUI : BasicView
 
 
     [System.Serializable]
-    internal sealed partial class PlaceholderGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed partial class RankBoardGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal MainGUI MainView;
-        public PlaceholderGenerator(MainGUI view){MainView=view;}
+        public RankBoardGenerator(MainGUI view){MainView=view;}
     }
 }

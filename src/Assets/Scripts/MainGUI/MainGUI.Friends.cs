@@ -93,20 +93,20 @@ public partial class MainGUI : BasicView{
 			
 			for(int i=0;i<Globals.friendNo;i++)
 			{
-				Hashtable sfill = (Hashtable)Globals.friendList[i];
+				Hashtable friend = (Hashtable)Globals.friendList[i];
 				
 				drawImage(new Vector2(0,100*i),uiTex("UI_friend_infobar"));
 				drawImage(33,100*i+16,uiTex("UI_crusade_playerbg"));
-				if(Button(38,100*i+23,uiTex("Char_s_"+sfill["Gender"])))
+				if(Button(38,100*i+23,uiTex("Char_s_"+friend["Gender"])))
 				{
-					StartCoroutine(setShowFriend(sfill));
+					StartCoroutine(setShowFriend(friend));
 				}
-				Label(new Rect(120,100*i,100,100),"LV"+sfill["LV"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
-				Label(new Rect(220,100*i,300,100),""+sfill["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
+				Label(new Rect(120,100*i,100,100),"LV"+friend["LV"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
+				Label(new Rect(220,100*i,300,100),""+friend["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
 				
-				if(sfill["isExcition"]+""=="0" && Button(610,100*i+24,uiTex("UI_friend_Excitation")) )
+				if(friend["isExcition"]+""=="0" && Button(610,100*i+24,uiTex("UI_friend_Excitation")) )
 				{
-					StartCoroutine(exciteFriend(int.Parse(sfill["UserID"]+"")));
+					StartCoroutine(exciteFriend(int.Parse(friend["UserID"]+"")));
 				}	
 			}
 			
@@ -149,27 +149,27 @@ public partial class MainGUI : BasicView{
 			
 			for(int s=0;s<Globals.applyNo;s++)
 			{
-				Hashtable srq = (Hashtable)Globals.applyList[s];
+				Hashtable applicant = (Hashtable)Globals.applyList[s];
 				
 				drawImage(new Vector2(0,100*s),uiTex("UI_friend_infobar"));
 				drawImage(35,100*s+16,uiTex("UI_crusade_playerbg"));
-				if(Button(40,100*s+23,uiTex("Char_s_"+srq["Gender"])))
+				if(Button(40,100*s+23,uiTex("Char_s_"+applicant["Gender"])))
 				{
-					StartCoroutine(setShowFriend(srq));
+					StartCoroutine(setShowFriend(applicant));
 				}
-				Label(new Rect(135,100*s+30,350,30),"LV"+srq["LV"]+"   "+srq["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
+				Label(new Rect(135,100*s+30,350,30),"LV"+applicant["LV"]+"   "+applicant["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
 				Label(new Rect(135,100*s+62,350,30),"向你申請好友，是否同意？",new Color(0.8f,0.592f,0.18f),25,TextAnchor.MiddleLeft);
 				
 				if(Button(475,100*s+24,uiTex("UI_friend_agree")))
 				{
-					StartCoroutine(acceptApply(int.Parse(srq["UserID"]+""),true));
+					StartCoroutine(acceptApply(int.Parse(applicant["UserID"]+""),true));
 					EndScrollView();
 					return;
 				}
 				
 				if(Button(624,100*s+24,uiTex("UI_friend_Refuse")))
 				{
-					StartCoroutine(acceptApply(int.Parse(srq["UserID"]+""),false));
+					StartCoroutine(acceptApply(int.Parse(applicant["UserID"]+""),false));
 					EndScrollView();
 					return;
 				}
@@ -205,33 +205,33 @@ public partial class MainGUI : BasicView{
 				
 				for(int i=0;i<searchNo;i++)
 				{
-					Hashtable srl = (Hashtable)Globals.searchList[i];
+					Hashtable searchResult = (Hashtable)Globals.searchList[i];
 					
 					drawImage(new Vector2(0,100*i),uiTex("UI_friend_infobar"));
 					drawImage(35,100*i+16,uiTex("UI_crusade_playerbg"));
-					if(Button(40,100*i+23,uiTex("Char_s_"+srl["Gender"])))
+					if(Button(40,100*i+23,uiTex("Char_s_"+searchResult["Gender"])))
 					{
-						StartCoroutine(setShowFriend(srl));
+						StartCoroutine(setShowFriend(searchResult));
 					}
-					Label(new Rect(135,100*i+30,100,30),"LV"+srl["LV"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
-					Label(new Rect(235,100*i+30,300,30),""+srl["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
-					Label(new Rect(135,100*i+62,200,30),"好友人數 "+srl["FriendCount"]+"/"+srl["FriendQuota"],new Color(0.8f,0.592f,0.18f),25,TextAnchor.MiddleLeft);
+					Label(new Rect(135,100*i+30,100,30),"LV"+searchResult["LV"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
+					Label(new Rect(235,100*i+30,300,30),""+searchResult["NickName"],new Color(1,0.58f,0.015f),25,TextAnchor.MiddleLeft);
+					Label(new Rect(135,100*i+62,200,30),"好友人數 "+searchResult["FriendCount"]+"/"+searchResult["FriendQuota"],new Color(0.8f,0.592f,0.18f),25,TextAnchor.MiddleLeft);
 				    
 				    	
-					if(searchTypeLV || srl["status"]+""=="0")
+					if(searchTypeLV || searchResult["status"]+""=="0")
 					{	
 						if(Button(610,100*i+24,uiTex("UI_friend_invite")))
 						{
 							helper.initHelp(42);
-							StartCoroutine(inviteFriend(int.Parse(srl["UserID"]+"")));
+							StartCoroutine(inviteFriend(int.Parse(searchResult["UserID"]+"")));
 							if(searchTypeLV)	{ EndScrollView(); return; }
 						}
 					}
 					else
 					{
-						if(srl["status"]+"" == "1")				errStr = "已送邀請給對方";
-						else if(srl["status"]+"" == "2")			errStr = "對方已邀請自己";
-						else if(srl["status"]+"" == "3")			errStr = "已是好友";
+						if(searchResult["status"]+"" == "1")				errStr = "已送邀請給對方";
+						else if(searchResult["status"]+"" == "2")			errStr = "對方已邀請自己";
+						else if(searchResult["status"]+"" == "3")			errStr = "已是好友";
 						searchNo = 0;
 						showDialog(errStr);
 					}

@@ -194,8 +194,8 @@ public partial class MainGUI : BasicView
                 BeginScrollView (new Rect (promotionRect.x, promotionRect.y + 5, promotionRect.width, promotionRect.height - 10), new Vector2 (promotionRect.width, 1100));
                 BlackBorderLabel(new Rect(29, 32, 674, 217), "您的推薦ID：" + Globals.user_recommendID + "\n現在邀請好友一同加入獲得稀有神魔～"  + "\n只要好友於註冊時輸入您的推薦ID，雙方都能獲得獨一無二的獎勵喔！");
                 for (int i=0; i<promotionCards.Length; i++) {
-                    int posX = (int)(promotionPos.x + ((int)(i % 3) * promotionPos.width));
-                    int posY = (int)(promotionPos.y + ((int)(i / 3) * promotionPos.height));
+                    int posX = (int)(promotionPos.x + ((i % 3) * promotionPos.width));
+                    int posY = (int)(promotionPos.y + ((i / 3) * promotionPos.height));
                     Label (posX, posY - 40, promotionStrings[i], Color.white);
                     drawCard (posX, posY, promotionCards [i], false);
                 }
@@ -318,8 +318,8 @@ public partial class MainGUI : BasicView
 		BeginScrollView (new Rect (promotionRect.x, promotionRect.y + 5, promotionRect.width, promotionRect.height - 10), new Vector2 (promotionRect.width, 1100));
 		BlackBorderLabel(new Rect(29, 32, 674, 217), "您的推薦ID：" + Globals.user_recommendID + "\n現在邀請好友一同加入獲得稀有神魔～"  + "\n只要好友於註冊時輸入您的推薦ID，雙方都能獲得獨一無二的獎勵喔！");
 		for (int i=0; i<promotionCards.Length; i++) {
-			int posX = (int)(promotionPos.x + ((int)(i % 3) * promotionPos.width));
-			int posY = (int)(promotionPos.y + ((int)(i / 3) * promotionPos.height));
+			int posX = (int)(promotionPos.x + ((i % 3) * promotionPos.width));
+			int posY = (int)(promotionPos.y + ((i / 3) * promotionPos.height));
 			Label (posX, posY - 40, promotionStrings[i], Color.white);
 			drawCard (posX, posY, promotionCards [i], false);
 		}
@@ -378,25 +378,25 @@ public partial class MainGUI : BasicView
         GUI.Box(achiBoardFrame, string.Empty, rankBoardStyle);
         if (Globals.user_Achievement == null)
             return;
-        int l = 0;
+        int shownCount = 0;
         for(int i = 0; i < Globals.user_Achievement.Count; i++){//get ach total
             Hashtable achievement = (Hashtable)Globals.user_Achievement[i];
             int achievementNumber = Convert.ToInt32(achievement["AchievementID"]);
             if(Globals.AchievementTitle[achievementNumber] == null || Globals.AchievementTitle[achievementNumber] == string.Empty){
                 continue;
             }
-			else l++;
+			else shownCount++;
         }
-        BeginScrollView (achiScrollFrame, new Vector2(700, 90 * l));
-        l = 0;
+        BeginScrollView (achiScrollFrame, new Vector2(700, 90 * shownCount));
+        shownCount = 0;
         for(int i = 0; i < Globals.user_Achievement.Count; i++){
             Hashtable achievement = (Hashtable)Globals.user_Achievement[i];
             int achievementNumber = Convert.ToInt32(achievement["AchievementID"]);
             if(Globals.AchievementTitle[achievementNumber] == null || Globals.AchievementTitle[achievementNumber] == string.Empty){
                 continue;
             }
-            int yDelta = l * 90;
-            l++;
+            int yDelta = shownCount * 90;
+            shownCount++;
             isComplete = Globals.myAchievementList[achievementNumber] >= 1;
             
             achiTitleRect.y = 5 + yDelta;

@@ -15,21 +15,20 @@ public partial class MainGUI : BasicView
 				return;
 			}
 		}
-		object obj = item;
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, ((System.Array)menuIconName).Length) || Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 0))
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, menuIconName.Length) || Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 0))
 		{
 			exploreState = 1;
 			exploreSetting();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 1))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 1))
 		{
 			towerSetting();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 2))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 2))
 		{
 			deckSetting(0);
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 3))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 3))
 		{
 			if (SIMPLE_VER)
 			{
@@ -44,15 +43,15 @@ public partial class MainGUI : BasicView
 				gotoItemStore();
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 4))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 4))
 		{
 			summonSetting();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 99))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 99))
 		{
 			currentState = MenuState.SubMenu;
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 100))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 100))
 		{
 			if (Globals.user_LV < 10)
 			{
@@ -63,19 +62,19 @@ public partial class MainGUI : BasicView
 				equipSetting(0);
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 101))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 101))
 		{
 			achiSetting();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 102))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 102))
 		{
 			StartCoroutine_Auto(warSetting());
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 103))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 103))
 		{
 			ActivateWebView(Globals.HELP_URL);
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 104))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 104))
 		{
 			ActivateWebView(
 				Globals.NEWS_URL + 
@@ -88,12 +87,12 @@ public partial class MainGUI : BasicView
 				"&DeviceType=" + 
 				globals.getDeviceType());
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 105))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 105))
 		{
 			currentState = MenuState.Promotion;
 			ResetScrollView();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 106))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 106))
 		{
 			if (Globals.user_LV < 4)
 			{
@@ -104,15 +103,15 @@ public partial class MainGUI : BasicView
 				friendsSetting();
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 107))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 107))
 		{
 			currentState = MenuState.Setting;
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 108))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 108))
 		{
 			giftBoxSetting();
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 109))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(item, 109))
 		{
 			emailSetting();
 		}
@@ -131,16 +130,16 @@ public partial class MainGUI : BasicView
 			StartCoroutine_Auto(backMenu());
 		}
 		drawImage(0, 0, uiTex("menu_title_b0"));
-		int num = 10;
+		int itemCount = 10;
 		if (Globals.isRegistEmail != 0)
 		{
-			num = 9;
+			itemCount = 9;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < itemCount; i++)
 		{
-			int num2 = 189 + 169 * (i % 4);
-			int num3 = 115 + 161 * (i / 4);
-			if (Button(num2, num3, uiTex(Boo.Lang.Runtime.RuntimeServices.op_Addition("menu_btn_", i + 1))))
+			int btnX = 189 + 169 * (i % 4);
+			int btnY = 115 + 161 * (i / 4);
+			if (Button(btnX, btnY, uiTex(Boo.Lang.Runtime.RuntimeServices.op_Addition("menu_btn_", i + 1))))
 			{
 				selectMenuItem(i + 100);
 			}
@@ -148,30 +147,30 @@ public partial class MainGUI : BasicView
 			{
 				if (Globals.haveWarAward == 1 || Globals.haveWar == 1)
 				{
-					drawImage(num2 + 95, num3 - 15 + help_arrow_index, "btn_more");
+					drawImage(btnX + 95, btnY - 15 + help_arrow_index, "btn_more");
 				}
 			}
 			else if (i == 6)
 			{
 				if (Globals.haveFriendGift == 1 || Globals.haveFriendInvited == 1)
 				{
-					drawImage(num2 + 95, num3 - 15 + help_arrow_index, "btn_more");
+					drawImage(btnX + 95, btnY - 15 + help_arrow_index, "btn_more");
 				}
 			}
 			else if (i == 8)
 			{
 				if (Globals.haveGiftBoxNotice == 1)
 				{
-					drawImage(num2 + 95, num3 - 15 + help_arrow_index, "btn_more");
+					drawImage(btnX + 95, btnY - 15 + help_arrow_index, "btn_more");
 				}
 			}
 			else if (i == 9 && Globals.isRegistEmail == 0)
 			{
-				drawImage(num2 + 95, num3 - 15 + help_arrow_index, "btn_more");
+				drawImage(btnX + 95, btnY - 15 + help_arrow_index, "btn_more");
 			}
-			if (lockMenuSelect == i + 100 && !((Behaviour)helper).enabled)
+			if (lockMenuSelect == i + 100 && !helper.enabled)
 			{
-				drawImage(num2 + arrow_pos_ary[5].x, num3 + arrow_pos_ary[5].y, (help_arrow_index == 1) ? "Helper_arrow_1a" : "Helper_arrow_1b", arrow_pos_ary[5].z, 1f);
+				drawImage(btnX + arrow_pos_ary[5].x, btnY + arrow_pos_ary[5].y, (help_arrow_index == 1) ? "Helper_arrow_1a" : "Helper_arrow_1b", arrow_pos_ary[5].z, 1f);
 			}
 		}
 	}
@@ -191,8 +190,8 @@ public partial class MainGUI : BasicView
 		{
 			UnityEngine.Object.Destroy(this.demoMonster);
 		}
-		UnityEngine.Object @object = Resources.Load("Particals/lavaSimpeBlue");
-		this.demoMonster = (UnityEngine.Object.Instantiate(@object, this.demoMonsterPos.position + this.summonParticalPos, Quaternion.identity) as GameObject);
+		UnityEngine.Object particlePrefab = Resources.Load("Particals/lavaSimpeBlue");
+		this.demoMonster = (UnityEngine.Object.Instantiate(particlePrefab, this.demoMonsterPos.position + this.summonParticalPos, Quaternion.identity) as GameObject);
 	}
 
 	public virtual void drawSummon()
@@ -222,11 +221,11 @@ public partial class MainGUI : BasicView
 				GUI.BeginGroup(this.summonScrollRect, string.Empty, this.rankBoardStyle);
 				this.drawFreeSummon();
 				GUI.EndGroup();
-				if (this.helper.helpStep == 15 && !((Behaviour)this.helper).enabled)
+				if (this.helper.helpStep == 15 && !this.helper.enabled)
 				{
 					this.drawImage(this.summonScrollRect.x + 660 + this.arrow_pos_ary[3].x, this.summonScrollRect.y + 15 + this.arrow_pos_ary[3].y, (MainGUI.help_arrow_index == 1) ? "Helper_arrow_1a" : "Helper_arrow_1b", this.arrow_pos_ary[3].z, 1f);
 				}
-				if (this.helper.helpStep == 16 && !((Behaviour)this.helper).enabled)
+				if (this.helper.helpStep == 16 && !this.helper.enabled)
 				{
 					this.drawImage(this.summonScrollRect.x + 675 + this.arrow_pos_ary[3].x, this.summonScrollRect.y + 250 + this.arrow_pos_ary[3].y, (MainGUI.help_arrow_index == 1) ? "Helper_arrow_1a" : "Helper_arrow_1b", this.arrow_pos_ary[3].z, 1f);
 				}
@@ -244,116 +243,116 @@ public partial class MainGUI : BasicView
 
 	public virtual void drawPaidSummon()
 	{
-		Hashtable hashtable = null;
-		int num = default(int);
+		Hashtable summonInfo = null;
+		int cost = default(int);
 		GUI.BeginGroup(this.summonRect1, string.Empty, this.rankBoardStyle);
-		object obj = Globals.all_card_info["U-002"];
-		if (!(obj is Hashtable))
+		object rareMonsterEntry = Globals.all_card_info["U-002"];
+		if (!(rareMonsterEntry is Hashtable))
 		{
-			obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Hashtable));
+			rareMonsterEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(rareMonsterEntry, typeof(Hashtable));
 		}
-		hashtable = (Hashtable)obj;
-		num = UnityBuiltins.parseInt(string.Empty + hashtable["Token"]);
+		summonInfo = (Hashtable)rareMonsterEntry;
+		cost = UnityBuiltins.parseInt(string.Empty + summonInfo["Token"]);
 		this.drawImage(450, 10, this.uiTex("UI_summon_subtitle_bg"), TextAnchor.UpperCenter);
 		this.Label(new Rect(0f, 20f, 920f, 40f), "稀有神魔召喚", this.summonTitleColor, 30f, TextAnchor.UpperCenter);
 		this.drawImage(36, 112, this.uiTex("UI_summon_banner1"));
-		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(num) && this.checkMonsterMax())
+		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(cost) && this.checkMonsterMax())
 		{
 			this.selectSummon = "U-002";
 			MainGUI.summonType = 1;
-			this.showDialog("確定以" + num + "元寶召喚稀有神魔?", new string[]
+			this.showDialog("確定以" + cost + "元寶召喚稀有神魔?", new string[]
 			{
 				null,
 				"DoSummon"
 			});
 		}
-		this.Label(680, 372, "每回：" + num + "元寶", this.summonCostColor);
+		this.Label(680, 372, "每回：" + cost + "元寶", this.summonCostColor);
 		GUI.EndGroup();
 		GUI.BeginGroup(this.summonRect2, string.Empty, this.rankBoardStyle);
-		object obj2 = Globals.all_card_info["U-004"];
-		if (!(obj2 is Hashtable))
+		object rareCreatureEntry = Globals.all_card_info["U-004"];
+		if (!(rareCreatureEntry is Hashtable))
 		{
-			obj2 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(Hashtable));
+			rareCreatureEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(rareCreatureEntry, typeof(Hashtable));
 		}
-		hashtable = (Hashtable)obj2;
-		num = UnityBuiltins.parseInt(string.Empty + hashtable["Token"]);
+		summonInfo = (Hashtable)rareCreatureEntry;
+		cost = UnityBuiltins.parseInt(string.Empty + summonInfo["Token"]);
 		this.drawImage(450, 10, this.uiTex("UI_summon_subtitle_bg"), TextAnchor.UpperCenter);
 		this.Label(new Rect(0f, 20f, 920f, 40f), "稀有活物召喚", this.summonTitleColor, 30f, TextAnchor.UpperCenter);
 		this.drawImage(36, 112, this.uiTex("UI_summon_banner2"));
-		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(num) && this.checkCardMax())
+		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(cost) && this.checkCardMax())
 		{
 			this.selectSummon = "U-004";
 			MainGUI.summonType = 2;
-			this.showDialog("確定以" + num + "元寶召喚稀有活物?", new string[]
+			this.showDialog("確定以" + cost + "元寶召喚稀有活物?", new string[]
 			{
 				null,
 				"DoSummon"
 			});
 		}
-		this.Label(680, 372, "每回：" + num + "元寶", this.summonCostColor);
+		this.Label(680, 372, "每回：" + cost + "元寶", this.summonCostColor);
 		GUI.EndGroup();
 		GUI.BeginGroup(this.summonRect3, string.Empty, this.rankBoardStyle);
-		object obj3 = Globals.all_card_info["U-005"];
-		if (!(obj3 is Hashtable))
+		object magicEntry = Globals.all_card_info["U-005"];
+		if (!(magicEntry is Hashtable))
 		{
-			obj3 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj3, typeof(Hashtable));
+			magicEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(magicEntry, typeof(Hashtable));
 		}
-		hashtable = (Hashtable)obj3;
-		num = UnityBuiltins.parseInt(string.Empty + hashtable["Token"]);
+		summonInfo = (Hashtable)magicEntry;
+		cost = UnityBuiltins.parseInt(string.Empty + summonInfo["Token"]);
 		this.drawImage(450, 10, this.uiTex("UI_summon_subtitle_bg"), TextAnchor.UpperCenter);
 		this.Label(new Rect(0f, 20f, 920f, 40f), "奇術召喚", this.summonTitleColor, 30f, TextAnchor.UpperCenter);
 		this.drawImage(36, 112, this.uiTex("UI_summon_banner3"));
-		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(num) && this.checkCardMax())
+		if (this.Button(675, 162, this.uiTex("UI_summon_start")) && this.checkToken(cost) && this.checkCardMax())
 		{
 			this.selectSummon = "U-005";
 			MainGUI.summonType = 3;
-			this.showDialog("確定以" + num + "元寶召喚特殊奇術? ", new string[]
+			this.showDialog("確定以" + cost + "元寶召喚特殊奇術? ", new string[]
 			{
 				null,
 				"DoSummon"
 			});
 		}
-		this.Label(680, 372, "每回：" + num + "元寶", this.summonCostColor);
+		this.Label(680, 372, "每回：" + cost + "元寶", this.summonCostColor);
 		GUI.EndGroup();
 	}
 
 	public virtual void drawFreeSummon()
 	{
-		object obj = Globals.all_card_info["U-001"];
-		if (!(obj is Hashtable))
+		object monsterEntry = Globals.all_card_info["U-001"];
+		if (!(monsterEntry is Hashtable))
 		{
-			obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Hashtable));
+			monsterEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(monsterEntry, typeof(Hashtable));
 		}
-		Hashtable hashtable = (Hashtable)obj;
-		int num = UnityBuiltins.parseInt(string.Empty + hashtable["SummonPoint"]);
+		Hashtable summonInfo = (Hashtable)monsterEntry;
+		int cost = UnityBuiltins.parseInt(string.Empty + summonInfo["SummonPoint"]);
 		this.drawImage(35, 35, this.uiTex("UI_summon_banner4"));
 		if (this.helper.helpStep == 15 || this.helper.helpStep >= 17)
 		{
-			if (this.Button(675, 15, this.uiTex("UI_summon_start")) && this.checkSummonPoint(num) && this.checkMonsterMax())
+			if (this.Button(675, 15, this.uiTex("UI_summon_start")) && this.checkSummonPoint(cost) && this.checkMonsterMax())
 			{
 				this.selectSummon = "U-001";
 				MainGUI.summonType = 1;
 				this.DoSummon();
 			}
-			this.Label(660, 215, "每回：" + num + "召喚點數", this.summonCostColor);
+			this.Label(660, 215, "每回：" + cost + "召喚點數", this.summonCostColor);
 		}
 		if (this.helper.helpStep >= 16)
 		{
-			object obj2 = Globals.all_card_info["U-003"];
-			if (!(obj2 is Hashtable))
+			object cardEntry = Globals.all_card_info["U-003"];
+			if (!(cardEntry is Hashtable))
 			{
-				obj2 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(Hashtable));
+				cardEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(cardEntry, typeof(Hashtable));
 			}
-			hashtable = (Hashtable)obj2;
-			num = UnityBuiltins.parseInt(string.Empty + hashtable["SummonPoint"]);
+			summonInfo = (Hashtable)cardEntry;
+			cost = UnityBuiltins.parseInt(string.Empty + summonInfo["SummonPoint"]);
 			this.drawImage(35, 270, this.uiTex("UI_summon_banner5"));
-			if (this.Button(675, 250, this.uiTex("UI_summon_start")) && this.checkSummonPoint(num) && this.checkCardMax())
+			if (this.Button(675, 250, this.uiTex("UI_summon_start")) && this.checkSummonPoint(cost) && this.checkCardMax())
 			{
 				this.selectSummon = "U-003";
 				MainGUI.summonType = 2;
 				this.DoSummon();
 			}
-			this.Label(660, 450, "每回：" + num + "召喚點數", this.summonCostColor);
+			this.Label(660, 450, "每回：" + cost + "召喚點數", this.summonCostColor);
 		}
 	}
 
@@ -415,18 +414,18 @@ public partial class MainGUI : BasicView
 	public virtual void drawSummonAnimation()
 	{
 		this.backgroundSrc = "UI_summon_bg2";
-		float num = 0.8f + Mathf.Sin(Time.time * this.summonBlinkFrequency) * 0.2f;
+		float glowAlpha = 0.8f + Mathf.Sin(Time.time * this.summonBlinkFrequency) * 0.2f;
 		Color color = GUI.color;
-		color.a = num;
+		color.a = glowAlpha;
 		GUI.color = color;
 		this.drawImage(480, 320, this.uiTex("UI_summon_light1"), 0f, 2.2f, TextAnchor.MiddleCenter);
 		color = GUI.color;
 		color.a = 1f;
 		GUI.color = color;
 		this.drawImage(480, 254, this.uiTex("UI_summon_light6"), TextAnchor.UpperCenter);
-		float num5 = 0.5f + Mathf.Sin(Time.time * this.summonBlinkFrequency) * 0.5f;
+		float pulseAlpha = 0.5f + Mathf.Sin(Time.time * this.summonBlinkFrequency) * 0.5f;
 		color = GUI.color;
-		color.a = num5;
+		color.a = pulseAlpha;
 		GUI.color = color;
 		this.drawImage(480, 254, this.uiTex("UI_summon_light7"), TextAnchor.UpperCenter);
 		color = GUI.color;
@@ -507,8 +506,8 @@ public partial class MainGUI : BasicView
 		else if (MainGUI.summonState == 3)
 		{
 			this.drawImage(this.summonCardPos.x, this.summonCardPos.y, this.uiTex("UI_summon_cardeffect1"));
-			Hashtable value = this.drawCard((int)(this.summonCardPos.x + 28), (int)(this.summonCardPos.y + 28), Globals.recievedCardInfo, false);
-			if (value == null)
+			Hashtable cardInfo = this.drawCard((int)(this.summonCardPos.x + 28), (int)(this.summonCardPos.y + 28), Globals.recievedCardInfo, false);
+			if (cardInfo == null)
 			{
 				UnityEngine.Debug.LogError("drawSummonResult: Card info = " + Bootstrapper.infoDetail(Globals.recievedCardInfo));
 				Globals.recievedCardInfo = null;
@@ -525,12 +524,12 @@ public partial class MainGUI : BasicView
 				Rect position = this.drawImage(388 + (this.summonCardPos.x - 82f) * 1.6f, 100, this.uiTex("UI_summon_infobg"));
 				GUI.BeginGroup(position);
 				this.jStyle_Title.fontSize = 40;
-				GUI.Label(new Rect(46f, 36f, 200f, 50f), string.Empty + value["Name"], this.jStyle_Title);
-				if (Boo.Lang.Runtime.RuntimeServices.ToBool(value["Star"]))
+				GUI.Label(new Rect(46f, 36f, 200f, 50f), string.Empty + cardInfo["Name"], this.jStyle_Title);
+				if (Boo.Lang.Runtime.RuntimeServices.ToBool(cardInfo["Star"]))
 				{
-					this.drawStar(270f, 60f, UnityBuiltins.parseInt(string.Empty + value["Star"]));
+					this.drawStar(270f, 60f, UnityBuiltins.parseInt(string.Empty + cardInfo["Star"]));
 				}
-				this.Label(new Rect(52f, 116f, 400f, 230f), string.Empty + value["Description"], new Color(0.9822222f, 0.853333354f, 0.786666691f), TextAnchor.UpperLeft);
+				this.Label(new Rect(52f, 116f, 400f, 230f), string.Empty + cardInfo["Description"], new Color(0.9822222f, 0.853333354f, 0.786666691f), TextAnchor.UpperLeft);
 				if (this.summonCardPos.x <= 75f && this.Button(346, 376, this.uiTex("btn_ok2")))
 				{
 					if (this.helper.helpStep == 15)

@@ -58,12 +58,12 @@ public partial class MainGUI : BasicView
 		{
 			int count = Globals.Ranks[rankType].length;
 			BeginScrollView(rankScrollFrame, new Vector2(rankScrollFrame.width, (float)(48 * count)));
-			Rect rect = myRankRect;
-			rect.x -= rankScrollFrame.x;
-			Rect rect2 = myNameRect;
-			rect2.x -= rankScrollFrame.x;
-			Rect rect3 = myInfoRect;
-			rect3.x -= rankScrollFrame.x;
+			Rect rankRect = myRankRect;
+			rankRect.x -= rankScrollFrame.x;
+			Rect nameRect = myNameRect;
+			nameRect.x -= rankScrollFrame.x;
+			Rect infoRect = myInfoRect;
+			infoRect.x -= rankScrollFrame.x;
 			int j = 0;
 			while (j < count)
 			{
@@ -73,22 +73,22 @@ public partial class MainGUI : BasicView
 					obj = RuntimeServices.Coerce(obj, typeof(Hashtable));
 				}
 				Hashtable hashtable = (Hashtable)obj;
-				int num = RuntimeServices.UnboxInt32(hashtable["Rank"]);
-				int num2 = j * 48;
-				drawImage(19, num2, uiTex("rank_bar2"));
-				rect.y = (float)num2;
-				rect2.y = (float)num2;
-				rect3.y = (float)num2;
-				if (num <= 3)
+				int rank = RuntimeServices.UnboxInt32(hashtable["Rank"]);
+				int rowY = j * 48;
+				drawImage(19, rowY, uiTex("rank_bar2"));
+				rankRect.y = (float)rowY;
+				nameRect.y = (float)rowY;
+				infoRect.y = (float)rowY;
+				if (rank <= 3)
 				{
-					drawImage(rect.x, rect.y, uiTex("rank_top" + num));
+					drawImage(rankRect.x, rankRect.y, uiTex("rank_top" + rank));
 				}
 				else
 				{
-					Label(rect, string.Empty + num, Color.white, TextAnchor.MiddleCenter);
+					Label(rankRect, string.Empty + rank, Color.white, TextAnchor.MiddleCenter);
 				}
-				Label(rect2, string.Empty + hashtable["NickName"], rankColor, TextAnchor.MiddleLeft);
-				Label(rect3, string.Empty + hashtable[rankTypeStr[rankType]], rankColor, TextAnchor.MiddleCenter);
+				Label(nameRect, string.Empty + hashtable["NickName"], rankColor, TextAnchor.MiddleLeft);
+				Label(infoRect, string.Empty + hashtable[rankTypeStr[rankType]], rankColor, TextAnchor.MiddleCenter);
 				j++;
 			}
 			EndScrollView();
@@ -112,13 +112,13 @@ public partial class MainGUI : BasicView
 		{
 			Rect tempRect = drawImage(480, 10, "UI_dailyGift_bg" + Globals.dailyGiftList.Count, TextAnchor.UpperCenter);
 			Label(new Rect(0f, 14f, 960f, 40f), (Globals.LoginMonth > 10 ? "十" + chineseNum[Globals.LoginMonth - 10] : "" + chineseNum[Globals.LoginMonth]) + "月每日登入獎勵", new Color(0.9490196f, 0.8f, 0.14117648f), 40, TextAnchor.UpperCenter);
-			int x = Globals.LoginCount - 1;
+			int todayIndex = Globals.LoginCount - 1;
 			for (int i = 0; i < Globals.dailyGiftList.Count; i++)
 			{
 				int tx = (int)(tempRect.x + daily_gift_pos.x + (float)(i % 6) * daily_gift_pos.z);
 				int ty = (int)(tempRect.y + daily_gift_pos.y + (float)(i / 6) * daily_gift_pos.w);
 				drawImage(tx, ty, "UI_dailyGift_pic" + Globals.dailyGiftList[i]);
-				if (i < x)
+				if (i < todayIndex)
 				{
 					tx = (int)(daily_check_pos.x + (float)((i % 6) * 128));
 					ty = (int)(daily_check_pos.y + (float)((i / 6) * 78));
@@ -134,10 +134,10 @@ public partial class MainGUI : BasicView
 			}
 			else
 			{
-				float num = Mathf.Clamp((Time.time - timeStamp) * 2.2f, 0f, 1f);
-				int tx = (int)Mathf.Lerp(480f, daily_check_pos.x + (float)((x % 6) * 128), num);
-				int ty = (int)Mathf.Lerp(320f, daily_check_pos.y + (float)((x / 6) * 78), num);
-				float opacity = Mathf.Lerp(2f, 0.3f, num);
+				float progress = Mathf.Clamp((Time.time - timeStamp) * 2.2f, 0f, 1f);
+				int tx = (int)Mathf.Lerp(480f, daily_check_pos.x + (float)((todayIndex % 6) * 128), progress);
+				int ty = (int)Mathf.Lerp(320f, daily_check_pos.y + (float)((todayIndex / 6) * 78), progress);
+				float opacity = Mathf.Lerp(2f, 0.3f, progress);
 				drawImage(tx, ty, "UI_dailyGift_check", 0f, opacity, TextAnchor.MiddleCenter);
 				if (Time.time - timeStamp <= 3f)
 				{
@@ -212,15 +212,13 @@ public partial class MainGUI : BasicView
 	{
 		backgroundSrc = "UI_monster_mix_bg0a";
 		backgroundAlpha = 1;
-		float num = 0.6f;
 		Color color = GUI.color;
-		color.a = num;
+		color.a = 0.6f;
 		GUI.color = color;
 		drawImage(480, 320, uiTex("00"), 0f, 30, TextAnchor.MiddleCenter);
-		int num2 = 1;
-		Color color3 = GUI.color;
-		color3.a = (float)num2;
-		GUI.color = color3;
+		Color opaqueColor = GUI.color;
+		opaqueColor.a = 1f;
+		GUI.color = opaqueColor;
 		float loadingPercentage = loader.getLoadingPercentage();
 		Label(new Rect(0f, 98f, 960f, 40f), "資料更新載入中…", loadingColor, TextAnchor.UpperCenter);
 		Label(new Rect(0f, 228f, 960f, 40f), Mathf.FloorToInt(loadingPercentage * 100f) + "%", loadingColor, TextAnchor.UpperCenter);
@@ -677,9 +675,9 @@ public partial class MainGUI : BasicView
 		[Serializable]
 		internal sealed partial class BattleResultSequenceEnumerator : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
 		{
-			internal string Name;
+			internal string StageFightId;
 
-			internal int Step;
+			internal int WarStartHP;
 
 			internal MainGUI Owner;
 

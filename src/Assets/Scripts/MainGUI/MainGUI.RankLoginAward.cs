@@ -6,7 +6,7 @@ using Boo.Lang;
 
 public partial class MainGUI : BasicView
 {
-        internal sealed partial class PlaceholderGenerator : GenericGenerator<Coroutine>
+        internal sealed partial class RankBoardGenerator : GenericGenerator<Coroutine>
         {
                 public override IEnumerator<Coroutine> GetEnumerator()
                 {

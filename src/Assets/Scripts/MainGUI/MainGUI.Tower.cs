@@ -120,7 +120,7 @@ public partial class MainGUI : BasicView
 							int star = UnityBuiltins.parseInt(string.Empty + monsterInfo["Star"]);
 							lastLvlExp = (level - 1) * level * 15 / 2;
 							nextLvlExp = (level >= 20 + star * 10) ? (-1) : (level * (level + 1) * 15 / 2);
-							nnLvlExp = (20 + star * 10 - 1) * (20 + star * 10) * 15 / 2;
+							maxLvlExp = (20 + star * 10 - 1) * (20 + star * 10) * 15 / 2;
 							synthVisualStep = 300;
 							synthVisualStepAux = 60;
 							extraWait = 200;
@@ -249,7 +249,7 @@ public partial class MainGUI : BasicView
 					drawCard(screenWidth / 2 - 117, 98, leftSynthObj, false);
 					GUI.DrawTexture(renderRect, synthTex, ScaleMode.ScaleAndCrop);
 					drawImage(screenWidth / 2 - 234, 450f, uiTex("UI_monster_mix_expbar_1"));
-					if (shownExp < nnLvlExp)
+					if (shownExp < maxLvlExp)
 					{
 						float shownLevel = (Mathf.Sqrt(1f + 8f * (float)shownExp / 15f) - 1f) * 0.5f;
 						shownLevel = Mathf.Floor(shownLevel) + 1f;

@@ -285,7 +285,7 @@ public partial class MainGUI : BasicView {
 	
 	private int lastLvlExp;
 	private int nextLvlExp;
-	private int nnLvlExp;
+	private int maxLvlExp;
 	
 	private Hashtable tempSynthObj;
 	private GameObject synthParticleEffect;
@@ -500,7 +500,7 @@ public partial class MainGUI : BasicView {
 	/*********************************/
 	
 	public virtual void Awake() {
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = FPS;
 	}
 	
 	// Use this for initialization
@@ -511,12 +511,12 @@ public partial class MainGUI : BasicView {
 		
 		UnityEngine.Random.seed = System.DateTime.Now.Second;
 		
-		client = (Client)(((GameObject)(this).gameObject).GetComponent(typeof(Client)));
-		helper = (HelperView)(((GameObject)(this).gameObject).GetComponent(typeof(HelperView)));
+		client = (Client)gameObject.GetComponent(typeof(Client));
+		helper = (HelperView)gameObject.GetComponent(typeof(HelperView));
 
 
-		originPos = ((Component)(Component)(this).camera).transform.position;
-		originRot = ((Component)(Component)(this).camera).transform.rotation.eulerAngles;
+		originPos = this.camera.transform.position;
+		originRot = this.camera.transform.rotation.eulerAngles;
 		
 		jStyle_Title.normal.textColor = Color.white;
 		jStyle_Title.alignment = TextAnchor.UpperCenter;
@@ -558,7 +558,7 @@ public partial class MainGUI : BasicView {
 		
 		angleAdjust = angleAdjustAll[menuIconName.Length];
 			
-		anglePerItem = 360f/((string[]) menuIconName).Length;
+		anglePerItem = 360f/menuIconName.Length;
 	}
 	
     public virtual void turnWheel() {
