@@ -38,7 +38,7 @@ public partial class Client: MonoBehaviour {
 	private int listenPort = 25000;
 	private string remoteGUID = string.Empty;
 	private bool useNat = false;
-	private float timeSinceGameStart;
+	private float gameStartTime;
 	private string remoteIP = "203.0.113.10";
 	private string connectionInfo = string.Empty;
 	private bool serverStarted = false;
@@ -113,8 +113,7 @@ public partial class Client: MonoBehaviour {
 
 			if (v.state == 2)
 				continue;
-			Vector3 vloc = v.gps;
-          	if (Vector3.Distance(vloc, loc) < 0.00005f && i != selfIdx)
+          	if (Vector3.Distance(v.gps, loc) < 0.00005f && i != selfIdx)
 				searchList += "," + v.nick;
 		}
 
@@ -139,9 +138,9 @@ public partial class Client: MonoBehaviour {
 
 	[RPC]
 	public virtual void svrLogin(NetworkPlayer player, Vector3 loc, string nick) {
-		int attr = -1;
-		attr = tableFind(nick);
-		if (attr >= 0) {
+		int idxNick = -1;
+		idxNick = tableFind(nick);
+		if (idxNick >= 0) {
 			Debug.Log("Login Error: Nick name exists");
 			networkView.RPC("clientRecvResult", player, 0, 0);
 			return;
@@ -240,8 +239,7 @@ public partial class Client: MonoBehaviour {
 		else {
 			oppoNick = cList.Split(","[0]);
 			for (int i=1; i<oppoNick.Length; i++) {
-				string str = oppoNick[i];
-				string[] strs = str.Split(";"[0]);
+				string[] strs = oppoNick[i].Split(";"[0]);
 				string nick = strs[0];
 				string degree = strs[3];
 				
@@ -419,7 +417,7 @@ public partial class Client: MonoBehaviour {
 	}
 
 	public virtual void InitGame() {
-		timeSinceGameStart = Time.time;
+		gameStartTime = Time.time;
 		myValue = UnityEngine.Random.Range(0, 100000);
 		fightStep = 1;
 		yourValue = 0;
@@ -647,7 +645,7 @@ public partial class Client: MonoBehaviour {
 				} else if (round > 18) {
 					StartCoroutine(globals.addAchievementPer(37, 1));
 				}
-				float timeGoesBy = Time.time - timeSinceGameStart;
+				float timeGoesBy = Time.time - gameStartTime;
 				if (timeGoesBy <= 70) {
 					StartCoroutine(globals.addAchievementPer(34, 1));
 				} else if (timeGoesBy >= 600) {
@@ -731,7 +729,7 @@ public partial class Client: MonoBehaviour {
 				} else if (round > 18) {
 					StartCoroutine(globals.addAchievementPer(37, 1));
 				}
-				float timeGoesBy = Time.time - timeSinceGameStart;
+				float timeGoesBy = Time.time - gameStartTime;
 				if (timeGoesBy <= 70) {
 					StartCoroutine(globals.addAchievementPer(34, 1));
 				} else if (timeGoesBy >= 600) {

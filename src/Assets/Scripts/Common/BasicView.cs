@@ -10,7 +10,7 @@ public class BasicView : MonoBehaviour {
 	private static string dialogText = string.Empty;
 	public static int dialogResult;
 	public const int FPS = 30;
-	public static readonly float TIME_DELTA = 1.0f/30;
+	public static readonly float TIME_DELTA = 1.0f/FPS;
 	public static bool isPressing;
 	public static float musicVol = 0.5f;
 	public static float soundVol = 0.5f;
@@ -108,9 +108,8 @@ public class BasicView : MonoBehaviour {
 		
 		//  background image
 		if (!string.IsNullOrEmpty(backgroundSrc)) {
-            var alpha = backgroundAlpha;
             var color = GUI.color;
-            color.a = alpha;
+            color.a = backgroundAlpha;
             GUI.color = color;
 			
 			GUI.DrawTexture (new Rect(0, 0, Screen.width, Screen.height), loadImage(backgroundSrc), ScaleMode.ScaleAndCrop);
@@ -755,10 +754,10 @@ public class BasicView : MonoBehaviour {
 		Texture2D tex;
 		tex = loadImage(src);
 
-        var xx = (int)frameNum.x;
-        var yy = (int)frameNum.y;
-        var x = frame % xx;
-        var y = yy - 1 - (frame / xx);
+        var columns = (int)frameNum.x;
+        var rows = (int)frameNum.y;
+        var x = frame % columns;
+        var y = rows - 1 - (frame / columns);
 		
 		var rect = getRect(new Rect(pos.x, pos.y, tex.width * scale.x / frameNum.x, tex.height * scale.y / frameNum.y),align);
 		if (angle != 0) {

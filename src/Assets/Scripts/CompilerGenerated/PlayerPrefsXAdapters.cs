@@ -13,9 +13,9 @@ namespace CompilerGenerated
         {
             QuaternionSink = from;
         }
-        public void Invoke(IList arg0, byte[] arg1)
+        public void Invoke(IList list, byte[] bytes)
         {
-            QuaternionSink((List<Quaternion>)arg0, arg1);
+            QuaternionSink((List<Quaternion>)list, bytes);
         }
         public static ListReceiveHandler Adapt(QuaternionListSink from)
         {
@@ -33,9 +33,9 @@ namespace CompilerGenerated
         {
             ColorSink = from;
         }
-        public void Invoke(IList arg0, byte[] arg1)
+        public void Invoke(IList list, byte[] bytes)
         {
-            ColorSink((List<Color>)arg0, arg1);
+            ColorSink((List<Color>)list, bytes);
         }
         public static ListReceiveHandler Adapt(ColorListSink from)
         {
