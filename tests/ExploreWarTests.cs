@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// J14-J18 explore and war fights, the war list, detail and award; the fight arithmetic and its end
+// explore and war fights, the war list, detail and award; the fight arithmetic and its end
 public class ExploreWarTests : GameTest
 {
 	// the active monster made strong (wins in one hit, takes no damage) or weak (dies in one hit)
@@ -34,7 +34,7 @@ public class ExploreWarTests : GameTest
 	}
 
 	[Fact]
-	public void J14_ExploreFightAndReward()
+	public void ExploreFightAndReward()
 	{
 		Monster(5000);
 		LaunchAtMenu();
@@ -50,7 +50,7 @@ public class ExploreWarTests : GameTest
 	}
 
 	[Fact]
-	public void J15_WarList()
+	public void WarListShowsTheMutantMonster()
 	{
 		Monster(5000);
 		tester.Wins = 4;
@@ -69,7 +69,7 @@ public class ExploreWarTests : GameTest
 	}
 
 	[Fact]
-	public void J16_WarDetail()
+	public void WarDetail()
 	{
 		War w = AddWar(500, false);
 		w.Hits[1002] = new[] { 120, 2 };
@@ -84,7 +84,7 @@ public class ExploreWarTests : GameTest
 	}
 
 	[Fact]
-	public void J17_FightMutantMonster()
+	public void FightMutantMonster()
 	{
 		Monster(5000);
 		War w = AddWar(500, false);
@@ -97,7 +97,7 @@ public class ExploreWarTests : GameTest
 	}
 
 	[Fact]
-	public void J18_ClaimCrusadeAward()
+	public void ClaimCrusadeAward()
 	{
 		War w = AddWar(0, true);
 		int n = tester.Monsters.Count;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J29-J33 friends, J40 practice vs AI; the friend rules (full list, search status, cheer once a day)
+// friends, practice vs AI; the friend rules (full list, search status, cheer once a day)
 public class FriendsTests : GameTest
 {
 	string Friends() { LaunchAtMenu(); Click("UI_mainmenu_btn_menu"); return Click("menu_btn_7"); }
@@ -19,7 +19,7 @@ public class FriendsTests : GameTest
 	void Quota(int lv, int quota) { server.L("LVTable").First(r => (int)r["LV"] == lv)["FriendQuota"] = quota; }
 
 	[Fact]
-	public void J29_CheerAFriend()
+	public void CheerAFriend()
 	{
 		Assert.Contains("好友甲", Friends());
 		Assert.Contains("召喚點數增加10點", ClickUntil("UI_friend_Excitation", "召喚點數增加"));
@@ -28,7 +28,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J29_FriendsNeedLevel4()
+	public void FriendsNeedLevel4()
 	{
 		tester.EXP = 0;
 		LaunchAtMenu();
@@ -38,7 +38,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J30_DetailAndDelete()
+	public void DetailAndDelete()
 	{
 		Friends();
 		string s = Click("Char_s_6");
@@ -50,7 +50,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J31_ReceiveCheerGifts()
+	public void ReceiveCheerGifts()
 	{
 		tester.Cheers.Add(new GameServer.Cheer { From = 1003, Time = "2020-01-01 00:00:00" });
 		Friends();
@@ -63,7 +63,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J32_AcceptAndRefuseRequests()
+	public void AcceptAndRefuseRequests()
 	{
 		tester.Invites.Add(1004);
 		Friends();
@@ -75,7 +75,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J33_SearchAndInvite()
+	public void SearchAndInvite()
 	{
 		Friends();
 		Click("UI_friends_tab_search");
@@ -91,7 +91,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J33_InviteFromTheLevelSearchRefreshesIt()
+	public void InviteFromTheLevelSearchRefreshesIt()
 	{
 		Friends();
 		Click("UI_friends_tab_search");
@@ -154,7 +154,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J40_PracticeVsAI()
+	public void PracticeVsAI()
 	{
 		LaunchAtMenu();
 		main.currentState = MenuState.Prepare;
@@ -168,7 +168,7 @@ public class FriendsTests : GameTest
 	}
 
 	[Fact]
-	public void J40_FightServerAnswersPlayersNotInItsTable()
+	public void FightServerAnswersPlayersNotInItsTable()
 	{
 		NetworkPlayer player = new NetworkPlayer();
 		client.svrEndgame(player);

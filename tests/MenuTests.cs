@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J10-J13, J37-J39, J41, J43: the login award, the menus, stamina, web pages, settings, push and the tutorial
+// the login award, the menus, stamina, web pages, settings, push and the tutorial
 public class MenuTests : GameTest
 {
 	// the server's clock `min` minutes behind this machine's, tester's stamina `ap` since its "now"
@@ -18,7 +18,7 @@ public class MenuTests : GameTest
 	string Slide(int slider, float value) { Engine.Set(slider, value); Engine.Frame(); return Idle(); }
 
 	[Fact]
-	public void J10_DailyLoginAward()
+	public void DailyLoginAward()
 	{
 		Assert.Contains("月每日登入獎勵", Launch("tester"));
 		Send("HandleMessage", "/close");
@@ -31,7 +31,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J11_SubMenuAndBadges()
+	public void SubMenuAndBadges()
 	{
 		ServerBehind(10, 10);
 		string s = LaunchAtMenu();
@@ -47,7 +47,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J12_PlayerInformation()
+	public void PlayerInformation()
 	{
 		LaunchAtMenu();
 		string s = Click("Char_m_1");
@@ -58,7 +58,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J13_RestoreStaminaWithPotions()
+	public void RestoreStaminaWithPotions()
 	{
 		tester.AP = 5;
 		tester.Point50 = 1;
@@ -74,7 +74,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J37_NewsPage()
+	public void NewsPage()
 	{
 		ServerBehind(10, 10);
 		tester.LastAward = server.Now();
@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J38_HelpPage()
+	public void HelpPage()
 	{
 		LaunchAtMenu();
 		Click("UI_mainmenu_btn_menu");
@@ -104,7 +104,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J39_SoundSettings()
+	public void SoundSettings()
 	{
 		LaunchAtMenu();
 		Click("UI_mainmenu_btn_menu");
@@ -118,7 +118,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J41_PushRegistration()
+	public void PushRegistration()
 	{
 		LaunchAtMenu();
 		Send("PushInit", "reg-abc");
@@ -128,7 +128,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J43_Tutorial()
+	public void Tutorial()
 	{
 		tester.NewPlayerHelp = 0;
 		string s = LaunchAtMenu();

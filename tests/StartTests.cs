@@ -29,7 +29,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J01_StartSyncsDataDownloadsAndAutoLogsIn()
+	public void StartSyncsDataDownloadsAndAutoLogsIn()
 	{
 		server.Devices[SystemInfo.deviceUniqueIdentifier] = "tester";
 		Assert.Contains("00-logo_telsalia", Idle());
@@ -42,7 +42,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J01_DataThatFailedToDownloadIsFetchedAtTheNextStart()
+	public void DataThatFailedToDownloadIsFetchedAtTheNextStart()
 	{
 		server.Data.Remove("CardList");
 		Launch();
@@ -56,7 +56,7 @@ public class StartTests : GameTest, System.IDisposable
 	[InlineData("update", "程式有新版本, 請更新後再開啟遊戲。", "UI_info_ok", "store.example")]
 	[InlineData("shutdown", "今日停機維護", "_facebook", "fanpage.example")]
 	[InlineData("asset", "檔案伺服器維護中…", "UI_info_ok", "fanpage.example")]
-	public void J02_UpdateMaintenanceAssetError(string kind, string text, string button, string url)
+	public void UpdateMaintenanceAssetError(string kind, string text, string button, string url)
 	{
 		Globals.all_versions = null;
 		if (kind == "update") server.Data["Version"]["AppVersion"] = "1.2";
@@ -76,7 +76,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J03_RegisterAnAccount()
+	public void RegisterAnAccount()
 	{
 		string screen = Register("newbie01", "新手");
 		Assert.Contains("reg_player_tab_2b", screen);
@@ -87,7 +87,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J04_ChooseCharacter()
+	public void ChooseCharacter()
 	{
 		Register("newbie01");
 		Click("reg_player_tab_2b");
@@ -99,7 +99,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J05_ChooseMonsterAndFinish()
+	public void ChooseMonsterAndFinish()
 	{
 		Register("newbie01");
 		Click(3);
@@ -113,7 +113,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J06_LoginWithAnExistingAccount()
+	public void LoginWithAnExistingAccount()
 	{
 		Launch();
 		Click("btn_login");
@@ -130,7 +130,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J07_RepeatLoginRelogs()
+	public void RepeatLoginRelogs()
 	{
 		SubMenu("menu_btn_10");
 		tester.CheckKey = "otherdevice";
@@ -144,7 +144,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J08_BindEmail()
+	public void BindEmail()
 	{
 		string screen = SubMenu("menu_btn_10");
 		Assert.Contains("您的Email帳號", screen);
@@ -155,7 +155,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J09_ReferralPage()
+	public void ReferralPage()
 	{
 		string screen = SubMenu("menu_btn_6");
 		Assert.Contains("您的推薦ID：1001", screen);
@@ -164,7 +164,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J11_MainMenu()
+	public void MainMenu()
 	{
 		string screen = LaunchAtMenu();
 		Assert.Contains("UI_mainmenu_explore", screen);
@@ -172,7 +172,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J42_BackKeyAndQuit()
+	public void BackKeyAndQuit()
 	{
 		Launch();
 		Click("btn_login");
@@ -188,7 +188,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J44_MonsterViewerAndDebugGui()
+	public void MonsterViewerAndDebugGui()
 	{
 		Assert.DoesNotContain("Debug: ", Launch());
 		Program.Start(1);
@@ -202,7 +202,7 @@ public class StartTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void J44_ViewerCameraKeepsItsTiltAndReadsGyroInAnyLocale()
+	public void ViewerCameraKeepsItsTiltAndReadsGyroInAnyLocale()
 	{
 		Program.Start(1);
 		Transform camera = GameObject.Find("Main Camera").transform;

@@ -4,11 +4,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J25-J28 stores and summon, J34-J36 gift box, achievements, rank board; the price, point and cap checks they rest on
+// stores and summon, gift box, achievements, rank board; the price, point and cap checks they rest on
 public class StoreTests : GameTest
 {
 	[Fact]
-	public void J25_ItemStore()
+	public void ItemStore()
 	{
 		Open("UI_mainmenu_shop");
 		Assert.Contains("確定要購買[還元丹]?", Click(4));
@@ -24,7 +24,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J26_EquipmentStore()
+	public void EquipmentStore()
 	{
 		Open("UI_mainmenu_shop");
 		Globals.user_LV = 9;
@@ -42,7 +42,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J27_BuyIngots()
+	public void BuyIngots()
 	{
 		Action<string, string> vouch = (sku, receipt) => server.ValidReceipts.Add(receipt);
 		GoogleIAB.purchaseSucceededEvent += vouch;
@@ -69,7 +69,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J28_SummonCards()
+	public void SummonCards()
 	{
 		Open("UI_mainmenu_summon");
 		Assert.Contains("確定以25元寶召喚稀有神魔?", Click(1));
@@ -91,7 +91,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J34_GiftBox()
+	public void GiftBox()
 	{
 		LaunchAtMenu();
 		Click("UI_mainmenu_btn_menu");
@@ -110,7 +110,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J35_Achievements()
+	public void Achievements()
 	{
 		GameServer.Mon m = tester.Monsters.First(x => x.Active == 1);
 		m.HP = m.ATK = m.DEF = 5000;
@@ -140,7 +140,7 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void J36_RankBoard()
+	public void RankBoard()
 	{
 		LaunchAtMenu();
 		main.currentState = MenuState.Rank;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J19-J24 Tower (sort, active monster, fusion, sale), deck, equipment; the limits and prices they rest on
+// Tower (sort, active monster, fusion, sale), deck, equipment; the limits and prices they rest on
 public class TowerDeckTests : GameTest
 {
 	static List<object> Cards(int inHand, int outOfHand) => Enumerable.Range(0, inHand + outOfHand).Select(i => (object)new Hashtable { ["HandCard"] = i < inHand ? 1 : 0 }).ToList();
@@ -22,7 +22,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J19_SortMonsters()
+	public void SortMonsters()
 	{
 		Open("UI_mainmenu_monster");
 		Click("UI_sort_btn1");
@@ -31,7 +31,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J20_ChooseActiveMonster()
+	public void ChooseActiveMonster()
 	{
 		Open("UI_mainmenu_monster");
 		Click("M-006");
@@ -41,7 +41,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J21_FuseMonsters()
+	public void FuseMonsters()
 	{
 		Open("UI_mainmenu_monster");
 		Assert.Contains("費用    200", Fuse("M-006", "M-007"));
@@ -57,7 +57,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J21_FusionNeedsAMaterialAndGold()
+	public void FusionNeedsAMaterialAndGold()
 	{
 		tester.Gold = 150;
 		tester.Monsters.RemoveAll(m => m.MonsterID == "M-007");
@@ -74,7 +74,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J22_SellMonster()
+	public void SellMonster()
 	{
 		tester.Monsters.Single(m => m.MonsterID == "M-006").LV = 5;
 		Open("UI_mainmenu_monster");
@@ -87,7 +87,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J23_EditDeck()
+	public void EditDeck()
 	{
 		Open("UI_mainmenu_cards");
 		Click("btn_unequip");
@@ -103,7 +103,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J23_EmptySorceryTab()
+	public void EmptySorceryTab()
 	{
 		tester.Cards.RemoveAll(c => c.CardID.StartsWith("E-"));
 		Open("UI_mainmenu_cards");
@@ -113,7 +113,7 @@ public class TowerDeckTests : GameTest
 	}
 
 	[Fact]
-	public void J24_EquipItems()
+	public void EquipItems()
 	{
 		LaunchAtMenu();
 		Click("UI_mainmenu_btn_menu");
